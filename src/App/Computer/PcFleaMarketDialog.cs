@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Shop;

@@ -104,8 +104,8 @@ namespace Branovia.BitcoinDealer.App.Computer
 
             _titleText.SetText(farmTypeItem.NameKey);
             _descriptionText.SetMultiText(" ",
-                new Library.Collections.Tuple<string, object[]>("Farm_description"),
-                new Library.Collections.Tuple<string, object[]>("money_format", InventoryUtils.GetApproximateMinePerDay(farmTypeItem)));
+                new Library.Collections.Tuple<string, object[]>("Farm_description", new object[0]),
+                new Library.Collections.Tuple<string, object[]>("money_format", new object[] { InventoryUtils.GetApproximateMinePerDay(farmTypeItem) }));
 
             var time = DateTime.UtcNow.Ticks;
             if (_product.StartTime + _product.GetUncheckedDuration() > time)

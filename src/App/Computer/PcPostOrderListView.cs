@@ -42,9 +42,9 @@ namespace Branovia.BitcoinDealer.App.Computer
 
             _titleText.SetText(farmTypeItem.NameKey);
             _descriptionText.SetMultiText(" ",
-                new Library.Collections.Tuple<string, object[]>("Farm_description"),
+                new Library.Collections.Tuple<string, object[]>("Farm_description", new object[0]),
                 new Library.Collections.Tuple<string, object[]>("money_format",
-                    InventoryUtils.GetApproximateMinePerDay(farmTypeItem)));
+                    new object[] { InventoryUtils.GetApproximateMinePerDay(farmTypeItem) }));
 
             _priceText.SetText("money_format", orderData.Price);
         }

@@ -4,7 +4,7 @@ using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.Library.View;
-using Branovia.BitcoinDealer.Library.View.ListView;
+using static Branovia.BitcoinDealer.Library.View.ListView;
 using UnityEngine;
 using UnityEngine.UI;
 

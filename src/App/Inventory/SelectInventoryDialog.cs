@@ -5,7 +5,7 @@ using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.Library.Dialogs;
 using Branovia.BitcoinDealer.Library.View;
-using Branovia.BitcoinDealer.Library.View.ListView;
+using static Branovia.BitcoinDealer.Library.View.ListView;
 using UnityEngine;
 using UnityEngine.UI;
 

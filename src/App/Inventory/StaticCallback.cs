@@ -17,7 +17,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
             FarmSlotState slotState = BitcoinStaticContainer.BitcoinDataHelper.GetSlotStates().FirstOrDefault(state => state.FarmId == farm.Id);
             if (slotState != null)
             {
-                FarmUtils.SetSlotFarm(slotState, farm, InventoryUtils.GetFarm(slotState.FarmId));
+                FarmUtils.SetSlotFarm(slotState, null, farm);
             }
         }
     }

@@ -3,7 +3,8 @@ using System.Linq;
 using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.Dialogs;
-using Branovia.DropJump.App.Products.TypedListView;
+using Branovia.DropJump.App.Products;
+using static Branovia.DropJump.App.Products.TypedListView;
 using UnityEngine;
 
 namespace Branovia.BitcoinDealer.App.PremShop

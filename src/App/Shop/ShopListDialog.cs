@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Branovia.BitcoinDealer.Library.Dialogs;
 using System.Collections.Generic;
+using System.Linq;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Currencies;

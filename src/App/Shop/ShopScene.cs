@@ -62,7 +62,7 @@ namespace Branovia.BitcoinDealer.App.Shop
             {
                 var farmType = ShopUtils.GetFarmTypeForSlot(farmView.ShopSlot, bestTypes, lockedTypes);
 
-                if (farmType != FarmType.NONE && !ShopUtils.SlotReedemed(farmView.ShopSlot))
+                if (farmType != FarmType.None && !ShopUtils.SlotReedemed(farmView.ShopSlot))
                 {
                     var newFarm = ShopUtils.GetNewFarm(farmType);
 

@@ -3,8 +3,6 @@ using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.Library;
-using Branovia.BitcoinDealer.Library.UI;
-using Branovia.BitcoinDealer.App.Saving;
 using Branovia.BitcoinDealer.App.Post;
 using Branovia.BitcoinDealer.App.Map;
 

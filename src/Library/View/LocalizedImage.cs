@@ -2,7 +2,7 @@
  * Picks the sprite for the current locale key from a list set in the inspector and shows it at the
  * sprite's native size.
  */
-using Branovia.BitcoinDealer.Library.Common.StaticContainer;
+using static Branovia.BitcoinDealer.Library.Common.StaticContainer;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

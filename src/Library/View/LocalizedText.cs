@@ -7,7 +7,7 @@
  */
 using System.Collections.Generic;
 using Branovia.BitcoinDealer.Library.Collections;
-using Branovia.BitcoinDealer.Library.Common.StaticContainer;
+using static Branovia.BitcoinDealer.Library.Common.StaticContainer;
 using UnityEngine;
 using UnityEngine.UI;
 
