@@ -63,8 +63,10 @@ namespace BitcoinDealer.Player
         }
 
         /// <summary>
-        /// Clicks an active clickable object given by its path or a unique end of it, then runs one
-        /// frame. Throws InvalidOperationException when no object or more than one matches.
+        /// Clicks an active clickable object given by its path or a unique end of it, then runs two
+        /// frames (objects made during a frame's Start calls start in the next one, so a new scene's
+        /// tutorial hint is ready for the next click). Throws InvalidOperationException when no
+        /// object or more than one matches.
         /// </summary>
         public static void Click(string path)
         {
@@ -95,7 +97,7 @@ namespace BitcoinDealer.Player
                 // Like the engine's input system: a fault in a click handler is logged, the game goes on.
                 Console.Error.WriteLine(e);
             }
-            Frames(1);
+            Frames(2);
         }
 
         /// <summary>Runs that much game time in frames of the fixed step.</summary>
