@@ -28,7 +28,7 @@ namespace BitcoinDealer.Player
             EngineHost.Reset();
             Scenes.Register();
             SceneManager.LoadScene("Home");
-            Frames(2);
+            Settle();
         }
 
         /// <summary>
@@ -63,13 +63,14 @@ namespace BitcoinDealer.Player
         }
 
         /// <summary>
-        /// Clicks an active clickable object given by its path or a unique end of it, then runs two
-        /// frames (objects made during a frame's Start calls start in the next one, so a new scene's
-        /// tutorial hint is ready for the next click). Throws InvalidOperationException when no
+        /// Clicks an active clickable object given by its path or a unique end of it, then settles
+        /// (see Settle). Like the engine, which handles input in a later frame than the one that
+        /// drew it, one frame runs before the click. Throws InvalidOperationException when no
         /// object or more than one matches.
         /// </summary>
         public static void Click(string path)
         {
+            Frames(1);
             List<KeyValuePair<string, GameObject>> matches = Match(path, Objects().Where(p => IsClickable(p.Value)));
             if (matches.Count != 1)
             {
@@ -97,13 +98,36 @@ namespace BitcoinDealer.Player
                 // Like the engine's input system: a fault in a click handler is logged, the game goes on.
                 Console.Error.WriteLine(e);
             }
-            Frames(2);
+            Settle();
         }
 
         /// <summary>Runs that much game time in frames of the fixed step.</summary>
         public static void Wait(float seconds)
         {
             Frames((int)Math.Round(seconds / FrameStep));
+        }
+
+        /// <summary>
+        /// Runs one frame, and more while a frame makes or removes objects (at most 10): an object
+        /// made during a frame starts in the next one, so a new scene, a dialog it opens and the
+        /// dialog's list items have all started (their buttons wired) before the next command.
+        /// </summary>
+        public static void Settle()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                int before = CountObjects();
+                Frames(1);
+                if (CountObjects() == before)
+                {
+                    break;
+                }
+            }
+        }
+
+        private static int CountObjects()
+        {
+            return EngineHost.RootObjects.Sum(root => root.GetComponentsInChildren<Transform>(true).Length);
         }
 
         public static void Frames(int count)
@@ -115,8 +139,8 @@ namespace BitcoinDealer.Player
         }
 
         /// <summary>
-        /// The location, then each active Text ("path: text") and each active clickable object
-        /// ("path"), in hierarchy order, and an empty line.
+        /// The location, then each active Text ("path: text") and each active clickable object or
+        /// bare mark ("path"), in hierarchy order, and an empty line. Paths are object names joined by '/'.
         /// </summary>
         public static string Screen()
         {
@@ -129,8 +153,9 @@ namespace BitcoinDealer.Player
                 {
                     sb.Append(pair.Key).Append(": ").Append(text.text.Replace("\r", "").Replace("\n", " | ")).Append('\n');
                 }
-                if (IsClickable(pair.Value))
+                if (IsClickable(pair.Value) || (pair.Value.transform.childCount == 0 && pair.Value.GetComponents<Component>().Length == 1))
                 {
+                    // Clickables, and bare marks the game only shows or hides (a rate's up/down arrow).
                     sb.Append(pair.Key).Append('\n');
                 }
             }
@@ -162,24 +187,32 @@ namespace BitcoinDealer.Player
         private static IEnumerable<KeyValuePair<string, GameObject>> Objects()
         {
             List<KeyValuePair<string, GameObject>> list = new List<KeyValuePair<string, GameObject>>();
-            foreach (GameObject root in EngineHost.RootObjects.ToList())
+            foreach (GameObject root in EngineHost.RootObjects.Where(r => r.activeSelf).ToList())
             {
-                Collect(root.transform, null, list);
+                Collect(root.transform, root.name, list);
             }
             return list;
         }
 
-        private static void Collect(Transform t, string prefix, List<KeyValuePair<string, GameObject>> list)
+        /// <summary>
+        /// Active siblings that share a name (list items) get their number among them, from 0, in
+        /// brackets after the name, so each has its own path.
+        /// </summary>
+        private static void Collect(Transform t, string path, List<KeyValuePair<string, GameObject>> list)
         {
-            if (t == null || !t.gameObject.activeSelf)
-            {
-                return;
-            }
-            string path = prefix == null ? t.gameObject.name : prefix + "/" + t.gameObject.name;
             list.Add(new KeyValuePair<string, GameObject>(path, t.gameObject));
+            List<GameObject> children = new List<GameObject>();
             for (int i = 0; i < t.childCount; i++)
             {
-                Collect(t.GetChild(i), path, list);
+                if (t.GetChild(i).gameObject.activeSelf)
+                {
+                    children.Add(t.GetChild(i).gameObject);
+                }
+            }
+            foreach (GameObject child in children)
+            {
+                List<GameObject> same = children.Where(c => c.name == child.name).ToList();
+                Collect(child.transform, path + "/" + child.name + (same.Count > 1 ? "[" + same.IndexOf(child) + "]" : ""), list);
             }
         }
     }

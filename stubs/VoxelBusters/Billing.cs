@@ -1,6 +1,7 @@
 // Stand-in for the native plug-in's billing: always available, its products are NPSettings.Billing.Products,
 // and the store answers unpaid (a failed transaction with an error text, nothing purchased, nothing to restore).
-// Only test code sets PaidForTests: then purchases succeed and stay purchased until EngineHost.Reset().
+// Only test code sets PaidForTests: then purchases succeed and, unless consumable (used up at once, as stores
+// do), stay purchased and restorable until EngineHost.Reset().
 // Every answer comes as a static event on a later frame.
 using System;
 using System.Collections.Generic;
@@ -23,12 +24,15 @@ namespace VoxelBusters.NativePlugins
 
     public class BillingProduct
     {
-        public BillingProduct(string productIdentifier)
+        public BillingProduct(string productIdentifier, bool isConsumable = false)
         {
             ProductIdentifier = productIdentifier;
+            IsConsumable = isConsumable;
         }
 
         public string ProductIdentifier { get; private set; }
+
+        public bool IsConsumable { get; private set; }
     }
 
     public class BillingTransaction
@@ -94,7 +98,10 @@ namespace VoxelBusters.NativePlugins
             BillingTransaction transaction;
             if (PaidForTests)
             {
-                _purchased.Add(product.ProductIdentifier);
+                if (!product.IsConsumable)
+                {
+                    _purchased.Add(product.ProductIdentifier);
+                }
                 transaction = new BillingTransaction(product.ProductIdentifier, eBillingTransactionState.PURCHASED,
                     eBillingTransactionVerificationState.NOTCHECKED, null);
             }

@@ -1,3 +1,12 @@
+using System;
+using System.IO;
+using System.Linq;
+using BitcoinDealer.Player;
+using Branovia.BitcoinDealer.App.Map;
+using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.Library.View;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
 using Xunit;
 
 namespace BitcoinDealer.Tests
@@ -14,6 +23,200 @@ namespace BitcoinDealer.Tests
 
             Play("click _moreMoneyButton", "click _positiveButton", "wait 1");
             Assert.Contains("_moneyText: $11,000", Start());
+        }
+    }
+
+    public class MoveTests : Game
+    {
+        [Fact]
+        public void MapButtonsSelectThenGoAndPcPowerLeadsHome()
+        {
+            Start();
+            Assert.Contains("location: Map", Play("click _mapButton", "click Map/Shop"));
+            string shop = Play("click Map/Shop");
+            Assert.Contains("location: Shop", shop);
+            Assert.DoesNotContain("\nMap/", shop);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<MapScene>());
+
+            Assert.Contains("location: StockExchange", Play("click _mapButton", "click Map/StockExchange", "click Map/StockExchange"));
+            string home = Play("click _mapButton", "click Map/Home", "click Map/Home");
+            Assert.Contains("location: Home", home);
+            Assert.DoesNotContain("\nStockExchange/", home);
+
+            Assert.Contains("location: Comp", Play("click _pcButton"));
+            string back = Play("click _powerButtons0");
+            Assert.Contains("location: Home", back);
+            Assert.DoesNotContain("\nComp/", back);
+        }
+    }
+
+    public class TutorialTests : Game
+    {
+        private string ClickActions(int count)
+        {
+            return Play(Enumerable.Repeat("click _actionButton", count).ToArray());
+        }
+
+        [Fact]
+        public void HintsAdvanceInTaskOrderAcrossLocationsRewardAndSurviveRestart()
+        {
+            Start();
+            string screen = ClickActions(5);
+            Assert.Contains("Home/TaskParent/ClickTask(Clone)/_text: Go to the map", screen);
+            screen = ClickActions(1);
+            Assert.Contains("Map/TaskParent/TextTask(Clone)/_text: This is the city map.", screen);
+            screen = ClickActions(23);
+            Assert.Contains("Shop/TaskParent/TextTask(Clone)/_text: Buy two farms to start mining. Reward: $500", screen);
+
+            // Two farms for $2,000 and $2,250, then the step's $500.
+            screen = Play("click Top4", "click _buyButton", "click Bot2", "click _buyButton", "wait 3");
+            Assert.Contains("_moneyText: $6,250", screen);
+            Assert.Contains("ClickTask(Clone)/_text: Go home", screen);
+
+            // The next step (declared among the home steps, numbered after the shop's) shows after a restart.
+            screen = Start();
+            Assert.Contains("_moneyText: $6,250", screen);
+            Assert.Contains("Home/TaskParent/ClickTask(Clone)/_text: Open the inventory to see your farms.", screen);
+        }
+
+        [Fact]
+        public void SkipCompletesEveryTask()
+        {
+            Start();
+            string screen = Play("click _skipButton");
+            Assert.All(TaskItem.Items.Keys, task => Assert.True(TaskUtils.IsTaskCompleted(task), task.ToString()));
+            Assert.DoesNotContain("TaskParent/", screen);
+            Assert.Contains("_moneyText: $10,000", screen);
+            Assert.DoesNotContain("TaskParent/", Start());
+        }
+
+        [Fact]
+        public void GoToHintsLeadFromShopOverMapAndHomeToComp()
+        {
+            Start();
+            // The step after the last home step is the computer's first.
+            TaskUtils.SetTaskCompleted(Task.HomeApplyFarmsSlot2, true);
+            Start();
+            Assert.Contains("Shop/TaskParent/ClickTask(Clone)/_text: Go to the computer",
+                Play("click _mapButton", "click Map/Shop", "click Map/Shop"));
+            Assert.Contains("Map/TaskParent/ClickTask(Clone)/_text: Go to the computer", ClickActions(1));
+            Assert.Contains("Home/TaskParent/ClickTask(Clone)/_text: Go to the computer", ClickActions(1));
+            Assert.Contains("Comp/TaskParent/TextTask(Clone)/_text: Your computer:", ClickActions(1));
+        }
+    }
+
+    public class RateRequestTests : Game
+    {
+        [Fact]
+        public void EveryTenthStartAfterTutorialAsksUntilYes()
+        {
+            Assert.DoesNotContain("_rateDialog", Start());
+            Play("click _skipButton");
+            bool[] asked = Enumerable.Range(0, 11).Select(i => Start().Contains("_rateDialog")).ToArray();
+            Assert.Equal(new[] { true, false, false, false, false, false, false, false, false, false, true }, asked);
+
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Play("click _rateDialog(Clone)/_positiveButton");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME", output.ToString());
+            Assert.DoesNotContain(true, Enumerable.Range(0, 11).Select(i => Start().Contains("_rateDialog")));
+        }
+    }
+
+    public class SavedStateTests : Game
+    {
+        [Fact]
+        public void PlayQuitStartKeepsTheState()
+        {
+            Start();
+            Play("click _skipButton", "click _mapButton", "click Map/Shop", "click Map/Shop", "click Top4", "click _buyButton",
+                "click _mapButton", "click Map/Home", "click Map/Home", "click Home1/_buttonSetup", "click _selectButton", "wait 3");
+            string screen = Start();
+            Assert.Contains("_moneyText: $8,000", screen);
+            Assert.DoesNotContain("TaskParent/", screen);
+            Assert.DoesNotContain("_selectButton", Play("click Home1/_buttonSetup"));
+        }
+
+        [Fact]
+        public void TamperedValueIsResetByItsHashCheck()
+        {
+            Start();
+            EngineHost.Reset();
+            using (SqliteConnection db = new SqliteConnection("Data Source=" + Path.Combine(DataPath, "data.db")))
+            {
+                db.Open();
+                SqliteCommand update = db.CreateCommand();
+                update.CommandText = "UPDATE HashedLong SET Value = $value WHERE PrefName = $name";
+                update.Parameters.AddWithValue("$value", 99999);
+                update.Parameters.AddWithValue("$name", "CurrencyItem_count_Dollar");
+                Assert.Equal(1, update.ExecuteNonQuery());
+            }
+            SqliteConnection.ClearAllPools();
+
+            // The start money is granted once only, so the reset value stays.
+            Assert.Contains("_moneyText: $0", Start());
+        }
+    }
+
+    public class MapDecorationTests : Game
+    {
+        [Fact]
+        public void CarsMoveAlongTheirPaths()
+        {
+            Start();
+            Play("click _mapButton");
+            GameMovingObjectZ[] cars = UnityEngine.Object.FindObjectsOfType<GameMovingObjectZ>();
+            Assert.Equal(3, cars.Length);
+            float[] trackYs = { -2.55f, -2.78f, -2.98f, -3.23f };
+            int[] moves = new int[cars.Length];
+            for (int second = 0; second < 20; second++)
+            {
+                Vector3[] before = cars.Select(car => car.transform.position).ToArray();
+                Play("wait 1");
+                for (int i = 0; i < cars.Length; i++)
+                {
+                    Vector3 now = cars[i].transform.position;
+                    int track = Array.IndexOf(trackYs, now.y);
+                    Assert.True(track >= 0, "off track: " + now.y);
+                    Assert.Equal(-(track + 1) / 10f, now.z, 4);
+                    Assert.InRange(now.x, -10f, 10f);
+                    // A trip of 20 units takes 6 to 14 s, facing its direction; larger steps are new trips.
+                    float step = now.x - before[i].x;
+                    if (step != 0 && Math.Abs(step) < 20f / 6f + 0.1f)
+                    {
+                        moves[i]++;
+                        Assert.Equal(Math.Sign(cars[i].transform.localScale.x), Math.Sign(step));
+                    }
+                }
+            }
+            Assert.All(moves, count => Assert.True(count >= 5));
+        }
+
+        [Fact]
+        public void SelectedMapButtonChangesState()
+        {
+            Start();
+            Play("click _mapButton", "click Map/Shop");
+            Assert.Equal((int)StateMapButtonAnim.State.Selected, State("Map/Shop"));
+            Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/Home"));
+            Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/StockExchange"));
+
+            Play("click Map/Home");
+            Assert.Equal((int)StateMapButtonAnim.State.Selected, State("Map/Home"));
+            Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/Shop"));
+        }
+
+        private static int State(string path)
+        {
+            return Host.Find(path).GetComponent<Animator>().GetInteger("State");
         }
     }
 }

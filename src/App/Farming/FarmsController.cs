@@ -59,8 +59,9 @@ namespace Branovia.BitcoinDealer.App.Farming
 				FarmView view = farmViews.First(v => v.Slot == slotState.Slot);
 				InventoryFarm farm = inventoryFarms.FirstOrDefault(f => f.Id == slotState.FarmId);
 				FarmSlotViewData slotData = new FarmSlotViewData(this, _taskController, slotState.Slot, slotState, farm, view);
-				view.OnButtonClick += (_, __) => OnFarmButtonClick(slotData);
-				view.OnFarmClick += (_, __) => OnFarmClick(slotData);
+				// Restart subscribes again: handlers of an earlier Init no longer act.
+				view.OnButtonClick += (_, __) => { if (_slotDatas.Contains(slotData)) OnFarmButtonClick(slotData); };
+				view.OnFarmClick += (_, __) => { if (_slotDatas.Contains(slotData)) OnFarmClick(slotData); };
 				slotData.UpdateProgress(nowTick);
 				_slotDatas.Add(slotData);
 				if (farm != null)

@@ -120,7 +120,7 @@ namespace Branovia.BitcoinDealer.App.PremShop
         private static void ApplyPackItems(PackPremPurchaseItem premPurchaseItem)
         {
             var applied =
-                BitcoinStaticContainer.BitcoinDataHelper.GetLong(PackConsumableAppliedPrefPrefix + premPurchaseItem) >
+                BitcoinStaticContainer.BitcoinDataHelper.GetLong(PackConsumableAppliedPrefPrefix + premPurchaseItem.PremPurchase) >
                 0;
             foreach (
                 var item in premPurchaseItem.PackPurchases.Select(pp => PremPurchaseItem.Items[pp]))
@@ -131,7 +131,7 @@ namespace Branovia.BitcoinDealer.App.PremShop
                 }
             }
 
-            BitcoinStaticContainer.BitcoinDataHelper.SetLong(PackConsumableAppliedPrefPrefix + premPurchaseItem, 1);
+            BitcoinStaticContainer.BitcoinDataHelper.SetLong(PackConsumableAppliedPrefPrefix + premPurchaseItem.PremPurchase, 1);
         }
 
         public static bool IsFarmPrem(FarmType farmType)

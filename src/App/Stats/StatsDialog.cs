@@ -88,6 +88,8 @@ namespace Branovia.BitcoinDealer.App.Stats
             {
                 CurrencyUtils.AddMoneyCount(-price);
                 var repairWorkingTime = InventoryUtils.GetFarmRepairWorkingTime(farm);
+                // Stopped first, so the time since the worn-out farm's last start is not taken from the new working time.
+                _callback.SetFarmOn(farm, false);
                 farm.SetWorkingTimeLeft(repairWorkingTime);
                 _callback.SetFarmOn(farm, true);
                 _listView.OnItemChanged(_farms.IndexOf(farm));
