@@ -6,6 +6,7 @@ using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Post;
+using Branovia.BitcoinDealer.App.Tasks;
 using BitcoinDealer.Player;
 using Xunit;
 
@@ -38,14 +39,22 @@ namespace BitcoinDealer.Tests
         public void BankDuringTutorialDepositStepAllowsOnlyDepositUpToItsLimit()
         {
             Start();
-            string screen = Play("click _pcButton", "click _bankWithdrawDialog", "click _withdrawViewButton",
-                "click _depositCountView/_moreButton");
-            Assert.Contains("_depositCountView/_countText: $3,000", screen);
-            Assert.Contains("_withdrawCountView/_countText: $0", screen);
+            TaskUtils.SetTaskCompleted(Task.PcCurrencyChanged, true);
+            Start();
+            // The step's hints open the bank; withdraw cannot be chosen, so accept deposits.
+            Assert.Contains("_depositCountView/_countText: $3,000", Play("click _pcButton", "click _actionButton",
+                "click _actionButton", "click _withdrawViewButton", "click _depositCountView/_moreButton"));
+            Play("click _depositCountView/_keyboardButton", "click _deleteButton", "click _acceptButton");
+            Assert.Equal(300, CurrencyUtils.GetBankMoneyCount());
+            Assert.False(TaskUtils.IsTaskCompleted(Task.PcBankDeposit));
 
-            Play("click _acceptButton", "wait 3");
-            Assert.Equal(3000, CurrencyUtils.GetBankMoneyCount());
-            Assert.Equal(6910, CurrencyUtils.GetMoneyCount());
+            // Back at "open the bank" (the deposit hint stays beside it): the limit left is 3000 - 300.
+            Assert.Contains("_depositCountView/_countText: $2,700", Play("click ClickTask(Clone)/_actionButton",
+                "click TextTask(Clone)[1]/_actionButton"));
+
+            Play("click _acceptButton", "click _bankWithdrawDialog");
+            Assert.True(TaskUtils.IsTaskCompleted(Task.PcBankDeposit));
+            Assert.Contains("_withdrawCountView/_countText: $2,910", Host.Screen());
         }
 
         [Fact]
@@ -139,6 +148,8 @@ namespace BitcoinDealer.Tests
             string screen = Play("click _skipButton", "click _postButton", "click _emptyListButton");
             Assert.Contains("location: Comp", screen);
             Assert.Equal(3, Lines(screen, "_orderButton"));
+            Assert.Contains("_twoButtonsDialogPrefab(Clone)/_positiveButton",
+                Play("click PcPostOrderListView(Clone)[0]/_orderButton"));
         }
 
         [Fact]
@@ -186,6 +197,7 @@ namespace BitcoinDealer.Tests
             Start();
             BuyFarm("Bot2");
             Play("click Home1/_buttonSetup", "click _selectButton", "click _pcButton");
+            // Left alone for 9 days: longer than the farm's working time (210 game days, 24 per real day).
             InventoryFarm farm = InventoryUtils.GetAllFarms().Single();
             FarmUtils.StopMine(farm);
             farm.SetStartTime(DateTime.UtcNow.Ticks - 9 * 24 * Hour);

@@ -145,12 +145,15 @@ namespace BitcoinDealer.Tests
             Assert.Equal(5, screen.Split('\n').Count(l => l.EndsWith("/_buyButton")));
             Assert.Equal(5, screen.Split('\n').Count(l => l.EndsWith("/_sellButton")));
 
-            screen = Play("click PcExchangeView(Clone)[2]/_buyButton", "click _lessButton");
+            screen = Play("click PcExchangeView(Clone)[0]/_buyButton", "click _lessButton");
             long rate = Number(screen, "_pcExchangeCountDialog(Clone)/_rateText");
             long count = Number(screen, "_pcExchangeCountDialog(Clone)/_countText");
+            // A rate update while the count dialog is open does not change the price shown in it.
+            Play("wait 9");
+            PlayUntil(s => Board(s) != Board(screen));
             screen = Play("click _acceptButton");
-            Assert.Equal(count, Number(screen, "PcExchangeView(Clone)[2]/_currencyCountText"));
-            Assert.Equal(3000 - (long)Math.Ceiling(count * rate / 100.0), Number(screen, "BankBalanceView"));
+            Assert.Equal(count, Number(screen, "PcExchangeView(Clone)[0]/_currencyCountText"));
+            Assert.Equal(3000 - (long)Math.Ceiling(count * rate / 10000.0), Number(screen, "BankBalanceView"));
         }
 
         /// <summary>Serves the price JSON on a free loopback port and points the game's requests at it.</summary>

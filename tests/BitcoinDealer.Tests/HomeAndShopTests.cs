@@ -247,6 +247,21 @@ namespace BitcoinDealer.Tests
         }
 
         [Fact]
+        public void ForcedElectricityBillRoundingToZeroStillCloses()
+        {
+            PlaceFarm();
+            ElectricityUtils.SetUpdateTime(DateTime.UtcNow.AddHours(-2).Ticks);
+            Start();
+            Play("click Home1/_buttonSetup", "click _deselectButton");
+            ElectricityUtils.SetLastPayTime(DateTime.UtcNow.AddDays(-8).Ticks);
+
+            string screen = Start();
+            Assert.Contains("_summText: $0", screen);
+            Assert.DoesNotContain("_electricityDialog", Play("click _payButton"));
+            Assert.DoesNotContain("_electricityDialog", Start());
+        }
+
+        [Fact]
         public void ElectricityWithTooLittleMoneyShowsToast()
         {
             BuyAndGoHome("Top4", "Bot2", "Bot4");

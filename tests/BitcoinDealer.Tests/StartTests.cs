@@ -142,7 +142,11 @@ namespace BitcoinDealer.Tests
             string screen = Start();
             Assert.Contains("_moneyText: $8,000", screen);
             Assert.DoesNotContain("TaskParent/", screen);
-            Assert.DoesNotContain("_selectButton", Play("click Home1/_buttonSetup"));
+            Assert.Contains("Home/Home1/_wireObject", screen);
+            // The slot's farm is the one bought, still selected for it.
+            screen = Play("click Home1/_buttonSetup");
+            Assert.Contains("SelectInventoryView(Clone)/_nameText: Old Graphics Card", screen);
+            Assert.Contains("SelectInventoryView(Clone)/_deselectButton", screen);
         }
 
         [Fact]
@@ -176,25 +180,28 @@ namespace BitcoinDealer.Tests
             GameMovingObjectZ[] cars = UnityEngine.Object.FindObjectsOfType<GameMovingObjectZ>();
             Assert.Equal(3, cars.Length);
             float[] trackYs = { -2.55f, -2.78f, -2.98f, -3.23f };
+            float[] progress = new float[cars.Length];
             int[] moves = new int[cars.Length];
             for (int second = 0; second < 20; second++)
             {
-                Vector3[] before = cars.Select(car => car.transform.position).ToArray();
                 Play("wait 1");
                 for (int i = 0; i < cars.Length; i++)
                 {
                     Vector3 now = cars[i].transform.position;
                     int track = Array.IndexOf(trackYs, now.y);
-                    Assert.True(track >= 0, "off track: " + now.y);
+                    if (track < 0)
+                    {
+                        continue; // not yet let onto a track
+                    }
+                    // From its side's edge (x = -10 facing right, 10 facing left) to the other, at its track's depth.
+                    float facing = cars[i].transform.localScale.x;
+                    Assert.Equal(-10f * facing + 20f * facing * cars[i].Progress, now.x, 3);
                     Assert.Equal(-(track + 1) / 10f, now.z, 4);
-                    Assert.InRange(now.x, -10f, 10f);
-                    // A trip of 20 units takes 6 to 14 s, facing its direction; larger steps are new trips.
-                    float step = now.x - before[i].x;
-                    if (step != 0 && Math.Abs(step) < 20f / 6f + 0.1f)
+                    if (cars[i].Progress != progress[i])
                     {
                         moves[i]++;
-                        Assert.Equal(Math.Sign(cars[i].transform.localScale.x), Math.Sign(step));
                     }
+                    progress[i] = cars[i].Progress;
                 }
             }
             Assert.All(moves, count => Assert.True(count >= 5));

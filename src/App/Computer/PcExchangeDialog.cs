@@ -62,7 +62,7 @@ namespace Branovia.BitcoinDealer.App.Computer
             FindObjectOfType<BitcoinDialogContainer>().ShowPcExchangeCountDialog(currency,
                 PcExchangeCountDialog.Type.Sell, rate.Value, (r, count) =>
                 {
-                    ApplySellCurrency(currency, rate.Value, count);
+                    ApplySellCurrency(currency, r, count);
                 });
         }
 
@@ -81,9 +81,9 @@ namespace Branovia.BitcoinDealer.App.Computer
             FindObjectOfType<BitcoinDialogContainer>().ShowPcExchangeCountDialog(currency,
                 PcExchangeCountDialog.Type.Buy, rate.Value, (r, count) =>
                 {
-                    ApplyBuyCurrency(currency, rate.Value, count);
+                    ApplyBuyCurrency(currency, r, count);
                     FindObjectOfType<TaskController>().OnCurrencyPurchased(
-                        CurrencyUtils.GetMoneyForCurrency(currency, rate.Value, count));
+                        CurrencyUtils.GetMoneyForCurrency(currency, r, count));
                 });
         }
 

@@ -65,7 +65,8 @@ namespace Branovia.BitcoinDealer.App.Farming
         {
             long price = CalculatePrice();
             Debug.Log("[ElectricityDialog] Pay : " + price + "; " + _countToPayMicroWH.Value + "; ");
-            if (price == 0)
+            // A forced bill under $0.50 rounds to $0 and is settled free: else that dialog could never close.
+            if (price == 0 && !_forced)
             {
                 return;
             }
