@@ -21,8 +21,8 @@ namespace BitcoinDealer.Tests
             Assert.Contains("_moneyText: $10,000", screen);
             Assert.Contains("TextTask(Clone)/_text:", screen);
 
-            Play("click _moreMoneyButton", "click _positiveButton", "wait 1");
-            Assert.Contains("_moneyText: $11,000", Start());
+            // A second start grants nothing more.
+            Assert.Contains("_moneyText: $10,000", Start());
         }
     }
 
