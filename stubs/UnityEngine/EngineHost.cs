@@ -66,6 +66,11 @@ namespace UnityEngine
                     behaviour._started = true;
                     Call(behaviour, "Start");
                 }
+            // The application gains focus once, at its first frame.
+            if (Frame == 1)
+                foreach (Behaviour behaviour in behaviours)
+                    if (behaviour._onEnableCalled)
+                        Call(behaviour, "OnApplicationFocus", true);
             foreach (Behaviour behaviour in behaviours)
                 if (behaviour._onEnableCalled && behaviour._started && !IsDoomed(behaviour))
                     Call(behaviour, "Update");
@@ -266,21 +271,22 @@ namespace UnityEngine
         /// Calls a parameterless method found by name on the target's type or a base type (private too). A returned
         /// IEnumerator (Start as a coroutine) is started. An exception is logged, not thrown.
         /// </summary>
-        internal static void Call(Component target, string method)
+        internal static void Call(Component target, string method, params object[] args)
         {
             Type type = target.GetType();
             if (!_methods.TryGetValue((type, method), out MethodInfo info))
             {
+                Type[] types = Array.ConvertAll(args, a => a.GetType());
                 for (Type t = type; info == null && t != null; t = t.BaseType)
                     info = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
-                                               BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                                               BindingFlags.DeclaredOnly, null, types, null);
                 _methods[(type, method)] = info;
             }
             if (info == null)
                 return;
             try
             {
-                if (info.Invoke(target, null) is IEnumerator routine && target is MonoBehaviour behaviour)
+                if (info.Invoke(target, args) is IEnumerator routine && target is MonoBehaviour behaviour)
                     behaviour.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
