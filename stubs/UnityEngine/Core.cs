@@ -296,8 +296,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") =>
             Prefs.Strings.TryGetValue(key, out string value) ? value : defaultValue;
 
-        public static bool HasKey(string key) => Prefs.Ints.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
-
         public static void SetInt(string key, int value)
         {
             Prefs.Strings.Remove(key);

@@ -1,6 +1,5 @@
 /*
- * Stand-in for the engine's Time: game time advances by the frame step the host gives EngineHost.RunFrame
- * (no time scale, so scaled and unscaled time are the same).
+ * Stand-in for the engine's Time: game time advances by the frame step the host gives EngineHost.RunFrame.
  */
 namespace UnityEngine
 {
@@ -9,11 +8,6 @@ namespace UnityEngine
         internal static double _time; // kept in double so long runs do not drift
 
         public static float deltaTime { get; private set; }
-
-        public static float unscaledDeltaTime
-        {
-            get { return deltaTime; }
-        }
 
         public static float time
         {

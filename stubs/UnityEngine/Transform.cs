@@ -1,6 +1,6 @@
 /*
  * Stand-ins for the engine's Transform (parent, ordered children, local/world position and scale; no rotation)
- * and RectTransform (a UI Transform with a size; anchoredPosition is the local x/y).
+ * and RectTransform (a UI Transform with a size).
  */
 using System;
 using System.Collections.Generic;
@@ -140,12 +140,7 @@ namespace UnityEngine
                 EngineHost.AddRoot(gameObject);
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent != null ? _parent._children.IndexOf(this) : EngineHost.Roots.IndexOf(gameObject);
-        }
-
-        public void SetSiblingIndex(int index)
+        private void SetSiblingIndex(int index)
         {
             if (_parent != null)
             {
@@ -163,11 +158,6 @@ namespace UnityEngine
         {
             SetSiblingIndex(int.MaxValue);
         }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
     }
 
     public class RectTransform : Transform
@@ -178,12 +168,6 @@ namespace UnityEngine
         {
             get { return _sizeDelta; }
             set { _sizeDelta = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
     }
 }
