@@ -1,13 +1,15 @@
 /*
  * The engine player's part that the console and the tests share: starts a fresh game, runs frames
  * at a fixed step, clicks objects the way a finger would, and prints the screen (the location,
- * every active Text with its text and every active clickable object, by path).
+ * every active Text with its text and every active clickable object, by path, with the map's
+ * cars' positions and the Animators' states).
  */
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Branovia.BitcoinDealer.App.Map;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -153,10 +155,24 @@ namespace BitcoinDealer.Player
                 {
                     sb.Append(pair.Key).Append(": ").Append(text.text.Replace("\r", "").Replace("\n", " | ")).Append('\n');
                 }
-                if (IsClickable(pair.Value) || (pair.Value.transform.childCount == 0 && pair.Value.GetComponents<Component>().Length == 1))
+                bool car = pair.Value.transform.parent != null && pair.Value.transform.parent.GetComponent<CarsController>() != null;
+                Animator animator = pair.Value.GetComponent<Animator>();
+                if (IsClickable(pair.Value) || car || animator != null
+                    || (pair.Value.transform.childCount == 0 && pair.Value.GetComponents<Component>().Length == 1))
                 {
-                    // Clickables, and bare marks the game only shows or hides (a rate's up/down arrow).
-                    sb.Append(pair.Key).Append('\n');
+                    // Clickables, the map's cars with their position, objects with
+                    // their Animator's state, and bare marks the game only shows or hides (a rate's up/down arrow).
+                    sb.Append(pair.Key);
+                    if (car)
+                    {
+                        Vector3 position = pair.Value.transform.position;
+                        sb.Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.0}, {1:0.0})", position.x, position.y));
+                    }
+                    if (animator != null)
+                    {
+                        sb.Append(" State=").Append(animator.GetInteger("State"));
+                    }
+                    sb.Append('\n');
                 }
             }
             return sb.Append('\n').ToString();

@@ -23,8 +23,9 @@ namespace BitcoinDealer.Tests
             Start();
             Play("click _skipButton", "click _pcButton", "click _bankWithdrawDialog", "click _depositViewButton",
                 "click _depositCountView/_keyboardButton", "click _deleteButton", "click _deleteButton",
-                "click _deleteButton", "click _deleteButton", "click _numberButtons1", "click _numberButtons0",
-                "click _numberButtons0", "click _numberButtons0", "click _acceptButton");
+                "click _deleteButton", "click _deleteButton", "click _acceptButton", "click _numberButtons1",
+                "click _numberButtons0", "click _numberButtons0", "click _numberButtons0", "click _acceptButton");
+            // Accepting 0 keeps the dialog open and accepting.
             Assert.Equal(1000, CurrencyUtils.GetBankMoneyCount());
             Assert.Contains("_moneyText: $8,970", Play("wait 3"));
 
@@ -48,8 +49,17 @@ namespace BitcoinDealer.Tests
             Assert.Equal(300, CurrencyUtils.GetBankMoneyCount());
             Assert.False(TaskUtils.IsTaskCompleted(Task.PcBankDeposit));
 
-            // Back at "open the bank" (the deposit hint stays beside it): the limit left is 3000 - 300.
-            Assert.Contains("_depositCountView/_countText: $2,700", Play("click ClickTask(Clone)/_actionButton",
+            // Back at "open the bank" (the deposit hint stays beside it). With less in the wallet than the
+            // limit left (3000 - 300), the offer is the wallet less its commission.
+            CurrencyUtils.AddMoneyCount(730 - CurrencyUtils.GetMoneyCount());
+            Assert.Contains("_depositCountView/_countText: $709", Play("click ClickTask(Clone)/_actionButton",
+                "click TextTask(Clone)[1]/_actionButton", "click _depositCountView/_moreButton"));
+            Play("click _acceptButton");
+            Assert.Equal(0, CurrencyUtils.GetMoneyCount());
+            CurrencyUtils.AddMoneyCount(10000);
+
+            // The limit left is 3000 - 300 - 709.
+            Assert.Contains("_depositCountView/_countText: $1,991", Play("click ClickTask(Clone)/_actionButton",
                 "click TextTask(Clone)[1]/_actionButton"));
 
             Play("click _acceptButton", "click _bankWithdrawDialog");
@@ -166,7 +176,8 @@ namespace BitcoinDealer.Tests
             product.SetStartTime(product.GetStartTime() - 2 * Hour);
             BitcoinStaticContainer.BitcoinDataHelper.Save(product);
             long price = product.GetPrice();
-            Play("click _closeButton", "click _fleaMarketButton", "click _completeButton");
+            Assert.Contains("_moneyText: $" + (8000 + price).ToString("N0"),
+                Play("click _closeButton", "click _fleaMarketButton", "click _completeButton", "wait 3"));
             Assert.Equal(8000 + price, CurrencyUtils.GetMoneyCount());
             Assert.Empty(InventoryUtils.GetAllFarms());
             Assert.DoesNotContain("PcFleaMarketListView", Host.Screen());
@@ -205,10 +216,11 @@ namespace BitcoinDealer.Tests
 
             string screen = Play("click _statsButton");
             Assert.Contains("_repairText:", screen);
-            Play("click _repiarButton");
-            Assert.Equal(7750 - 1125, CurrencyUtils.GetMoneyCount());
+            screen = Play("click _repiarButton", "wait 3");
+            Assert.Contains("_moneyText: $6,625", screen);
             Assert.True(farm.GetWorkingTimeLeft() > FarmTypeItem.Items[FarmType.Type2].WorkingTime.Value - Hour);
-            Assert.Contains("StatsView(Clone)/_stateText: Working", Host.Screen());
+            Assert.Contains("StatsView(Clone)/_stateText: Working", screen);
+            Assert.DoesNotContain("_repairText", screen);
         }
 
         /// <summary>Skips the tutorial, buys the shop slot's farm and comes back Home.</summary>

@@ -1,8 +1,10 @@
 /*
  * Jobs 10-13: the shop, the inventory, farms and mining at home, and electricity, played through
- * the player's clicks. Stored times are moved back only through the game's own Utils classes.
+ * the player's clicks. Stored times are moved back only through the game's own Utils classes; a
+ * clock jump while Home stays loaded moves the farms controller's electricity time back.
  */
 using System;
+using System.Reflection;
 using BitcoinDealer.Player;
 using Branovia.BitcoinDealer.App.Farming;
 using UnityEngine;
@@ -228,6 +230,12 @@ namespace BitcoinDealer.Tests
             Assert.Contains("_moneyText: $7,338", screen);
             Assert.DoesNotContain("_electricityDialog", screen);
             Assert.Contains("_consumedText: 0 Wh", Play("click ElectricityCounterView"));
+
+            // A sold farm no longer counts while Home stays loaded (the clock jumps 30 days on).
+            Play("click _cancelButton", "click _inventoryButton", "click _sellButton", "click _twoButtonsDialogPrefab(Clone)/_positiveButton");
+            typeof(FarmsController).GetField("_electricityUpdateTime", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(UnityEngine.Object.FindObjectOfType<FarmsController>(), DateTime.UtcNow.AddDays(-30).Ticks);
+            Assert.Contains("_consumedText: 0 Wh", Play("wait 1", "click ElectricityCounterView"));
         }
 
         [Fact]

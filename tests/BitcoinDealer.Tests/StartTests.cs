@@ -205,18 +205,28 @@ namespace BitcoinDealer.Tests
                 }
             }
             Assert.All(moves, count => Assert.True(count >= 5));
+
+            // The screen shows each car where it is.
+            string[] before = CarLines(Host.Screen());
+            Assert.Equal(3, before.Length);
+            Assert.NotEqual(before, CarLines(Play("wait 1")));
+        }
+
+        private static string[] CarLines(string screen)
+        {
+            return screen.Split('\n').Where(line => line.StartsWith("Map/CarsController/Car")).ToArray();
         }
 
         [Fact]
         public void SelectedMapButtonChangesState()
         {
             Start();
-            Play("click _mapButton", "click Map/Shop");
+            Assert.Contains("Map/Shop State=3\n", Play("click _mapButton", "click Map/Shop"));
             Assert.Equal((int)StateMapButtonAnim.State.Selected, State("Map/Shop"));
             Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/Home"));
             Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/StockExchange"));
 
-            Play("click Map/Home");
+            Assert.Contains("Map/Shop State=1\n", Play("click Map/Home"));
             Assert.Equal((int)StateMapButtonAnim.State.Selected, State("Map/Home"));
             Assert.Equal((int)StateMapButtonAnim.State.NotSelected, State("Map/Shop"));
         }

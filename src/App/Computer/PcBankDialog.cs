@@ -83,7 +83,7 @@ namespace Branovia.BitcoinDealer.App.Computer
             if (!_lockedByTask)
                 _depositCountView.Setup(1, 0, Math.Max(0, moneyCount - GetComissionValue(moneyCount)));
             else
-                _depositCountView.Setup(1, 0, TaskUtils.GetBankMaxDepositValue());
+                _depositCountView.Setup(1, 0, Math.Min(TaskUtils.GetBankMaxDepositValue(), Math.Max(0, moneyCount - GetComissionValue(moneyCount))));
 
             if (BitcoinStaticContainer.PremFeaturesState.HasPurchase(PremPurchase.NoCommission))
             {
@@ -99,10 +99,10 @@ namespace Branovia.BitcoinDealer.App.Computer
                 {
                     if (_active)
                     {
-                        _active = false;
                         var count = _selectedCountView.Count;
                         Debug.Log($"[PcBankDialog] _acceptButton.onClick : {count}");
                         if (count == 0) return;
+                        _active = false;
                         switch (_selectedType)
                         {
                             case Type.Withdraw:

@@ -168,6 +168,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			if (viewData != null)
 			{
 				FarmUtils.SetSlotFarm(viewData.SlotState, null, farm);
+				_electricityConsumingPerHour -= FarmTypeItem.Items[farm.FarmType].PowerConsumptionMicroW.Value;
 				viewData.SetInventoryFarm(null);
 				viewData.SetCurrency(null);
 			}

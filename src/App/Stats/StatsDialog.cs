@@ -8,6 +8,7 @@ using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.Library;
 using Branovia.BitcoinDealer.Library.Collections;
 using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.Dialogs;
@@ -87,6 +88,7 @@ namespace Branovia.BitcoinDealer.App.Stats
             if (CurrencyUtils.GetMoneyCount() >= price)
             {
                 CurrencyUtils.AddMoneyCount(-price);
+                Messenger.Broadcast("MessengerKeys_money_count_changed");
                 var repairWorkingTime = InventoryUtils.GetFarmRepairWorkingTime(farm);
                 // Stopped first, so the time since the worn-out farm's last start is not taken from the new working time.
                 _callback.SetFarmOn(farm, false);
