@@ -1,17 +1,14 @@
 /*
- * Shows one item per adapter position. Each item is a copy of the item prefab, made under the
- * content transform (this object's transform if none is set) and filled by the adapter's
- * SetupView. SetAdapter and OnItemsChanged rebuild every item; OnItemChanged refills one;
- * OnItemAdded appends the item for the last position; OnItemRemoved drops one item, and the items
- * after it move up one position. Only the list's own items are touched, so other children of the
- * content (such as an "add" button kept last) stay in place.
+ * Shows one item per adapter position. Each item is a copy of the item prefab, filled by the
+ * adapter's SetupView (see ListViewBase for where items are made and how they are removed).
+ * SetAdapter and OnItemsChanged rebuild every item; OnItemChanged refills one; OnItemAdded appends
+ * the item for the last position.
  */
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Branovia.BitcoinDealer.Library.View
 {
-    public class ListView : MonoBehaviour
+    public class ListView : ListViewBase
     {
         public interface IListAdapter
         {
@@ -21,15 +18,8 @@ namespace Branovia.BitcoinDealer.Library.View
         }
 
         [SerializeField] private GameObject _itemPrefab;
-        [SerializeField] private Transform _content;
 
-        private readonly List<GameObject> _items = new List<GameObject>();
         private IListAdapter _adapter;
-
-        private Transform Content
-        {
-            get { return _content != null ? _content : transform; }
-        }
 
         public void SetAdapter(IListAdapter adapter)
         {
@@ -43,11 +33,7 @@ namespace Branovia.BitcoinDealer.Library.View
             if (_adapter == null)
                 return;
 
-            while (_items.Count > 0)
-            {
-                OnItemRemoved(_items.Count - 1);
-            }
-
+            RemoveItems();
             for (int i = 0; i < _adapter.GetItemsCount(); i++)
             {
                 AddItem(i);
@@ -56,7 +42,7 @@ namespace Branovia.BitcoinDealer.Library.View
 
         public void OnItemChanged(int position)
         {
-            _adapter.SetupView(position, _items[position]);
+            _adapter.SetupView(position, GetItem(position));
         }
 
         public void OnItemAdded()
@@ -64,21 +50,9 @@ namespace Branovia.BitcoinDealer.Library.View
             AddItem(_adapter.GetItemsCount() - 1);
         }
 
-        public void OnItemRemoved(int position)
-        {
-            GameObject item = _items[position];
-            _items.RemoveAt(position);
-            // Destroy only takes effect at the end of the frame, so the item leaves the list now.
-            item.SetActive(false);
-            item.transform.SetParent(null);
-            Destroy(item);
-        }
-
         private void AddItem(int position)
         {
-            GameObject item = Instantiate(_itemPrefab, Content);
-            _items.Add(item);
-            _adapter.SetupView(position, item);
+            _adapter.SetupView(position, MakeItem(_itemPrefab));
         }
     }
 }

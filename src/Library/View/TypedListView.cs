@@ -1,15 +1,14 @@
 /*
  * Shows one item per adapter position, like ListView, but each position has a view type number
- * chosen by the adapter, and the item is a copy of the prefab with that index. Items are made under
- * the content transform (this object's transform if none is set). SetAdapter and OnItemsChanged
- * rebuild every item; OnItemRemoved drops one item, and the items after it move up one position.
+ * chosen by the adapter, and the item is a copy of the prefab with that index (see ListViewBase for
+ * where items are made and how they are removed). SetAdapter and OnItemsChanged rebuild every item.
  */
-using System.Collections.Generic;
+using Branovia.BitcoinDealer.Library.View;
 using UnityEngine;
 
 namespace Branovia.DropJump.App.Products
 {
-    public class TypedListView : MonoBehaviour
+    public class TypedListView : ListViewBase
     {
         public interface IListAdapter
         {
@@ -24,15 +23,8 @@ namespace Branovia.DropJump.App.Products
         /// Index = view type number.
         /// </summary>
         [SerializeField] private GameObject[] _itemPrefabs;
-        [SerializeField] private Transform _content;
 
-        private readonly List<GameObject> _items = new List<GameObject>();
         private IListAdapter _adapter;
-
-        private Transform Content
-        {
-            get { return _content != null ? _content : transform; }
-        }
 
         public void SetAdapter(IListAdapter adapter)
         {
@@ -46,28 +38,12 @@ namespace Branovia.DropJump.App.Products
             if (_adapter == null)
                 return;
 
-            while (_items.Count > 0)
-            {
-                OnItemRemoved(_items.Count - 1);
-            }
-
+            RemoveItems();
             for (int i = 0; i < _adapter.GetItemsCount(); i++)
             {
                 int type = _adapter.GetViewTypeNumber(i);
-                GameObject item = Instantiate(_itemPrefabs[type], Content);
-                _items.Add(item);
-                _adapter.SetupView(i, type, item);
+                _adapter.SetupView(i, type, MakeItem(_itemPrefabs[type]));
             }
-        }
-
-        public void OnItemRemoved(int position)
-        {
-            GameObject item = _items[position];
-            _items.RemoveAt(position);
-            // Destroy only takes effect at the end of the frame, so the item leaves the list now.
-            item.SetActive(false);
-            item.transform.SetParent(null);
-            Destroy(item);
         }
     }
 }
