@@ -80,10 +80,11 @@ namespace Branovia.BitcoinDealer.App.Computer
             _depositCountView.OnCountChanged += OnCountChanged;
             _depositCountView.CountTextKey = _dollarFormatKey;
             var moneyCount = CurrencyUtils.GetMoneyCount();
+            var depositMax = Math.Max(0, moneyCount - GetComissionValue(moneyCount));
             if (!_lockedByTask)
-                _depositCountView.Setup(1, 0, Math.Max(0, moneyCount - GetComissionValue(moneyCount)));
+                _depositCountView.Setup(1, 0, depositMax);
             else
-                _depositCountView.Setup(1, 0, Math.Min(TaskUtils.GetBankMaxDepositValue(), Math.Max(0, moneyCount - GetComissionValue(moneyCount))));
+                _depositCountView.Setup(1, 0, Math.Min(TaskUtils.GetBankMaxDepositValue(), depositMax));
 
             if (BitcoinStaticContainer.PremFeaturesState.HasPurchase(PremPurchase.NoCommission))
             {
