@@ -64,7 +64,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
         private void ResetStartTime()
         {
             // A corrupted start time is replaced with the current UTC ticks rather than zero.
-            StartTime = DateTime.UtcNow.Ticks;
+            SetStartTime(DateTime.UtcNow.Ticks);
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 
         private void ResetPriceUpdateTime()
         {
-            PriceUpdateTime = DateTime.UtcNow.Ticks;
+            SetPriceUpdateTime(DateTime.UtcNow.Ticks);
         }
 
         /// <summary>

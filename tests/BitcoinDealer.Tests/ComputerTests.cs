@@ -184,6 +184,21 @@ namespace BitcoinDealer.Tests
         }
 
         [Fact]
+        public void FleaMarketDropsAListingWhoseFarmIsGone()
+        {
+            Start();
+            BuyFarm("Top4");
+            Play("click _pcButton", "click _fleaMarketButton", "click _addButton", "click _selectButton", "click _yesButton",
+                "click _closeButton");
+            InventoryUtils.DeleteFarm(InventoryUtils.GetAllFarms().Single());
+
+            string screen = Play("click _fleaMarketButton");
+            Assert.DoesNotContain("PcFleaMarketListView", screen);
+            Assert.Contains("_newItemView/_addButton", screen);
+            Assert.Empty(BitcoinStaticContainer.BitcoinDataHelper.GetFleaMarketProducts());
+        }
+
+        [Fact]
         public void StatsShowWorkingFarmAndChangeItsCurrencyAndState()
         {
             Start();
@@ -221,6 +236,8 @@ namespace BitcoinDealer.Tests
             Assert.True(farm.GetWorkingTimeLeft() > FarmTypeItem.Items[FarmType.Type2].WorkingTime.Value - Hour);
             Assert.Contains("StatsView(Clone)/_stateText: Working", screen);
             Assert.DoesNotContain("_repairText", screen);
+            // It worked its 210 game days (5,040 h) and no more.
+            Assert.Contains("StatsView(Clone)/_timeInWork: In work: 5040:00", screen);
         }
 
         /// <summary>Skips the tutorial, buys the shop slot's farm and comes back Home.</summary>

@@ -98,7 +98,7 @@ namespace BitcoinDealer.Tests
             Start();
             Play(ToShop);
             string screen = Play("click Top5");
-            Assert.Contains("_messageText: Mine coins worth more than $5,800 to unlock this farm.", screen);
+            Assert.Contains("_messageText: Mine coins worth more than $3,100 to unlock this farm.", screen);
             Assert.DoesNotContain("_shopConfirmDialogPrefab", screen);
 
             Assert.Contains("_premShopDialogDialog(Clone)/_listView/DefaultPremPurchaseView(Clone)[1]/_nameText: Nuclear Reactor",
@@ -157,6 +157,10 @@ namespace BitcoinDealer.Tests
         public void EmptyInventoryLeadsToShop()
         {
             Start();
+            string screen = Play("click Home1/_buttonSetup");
+            Assert.Contains("_selectInventoryDialogPrefab(Clone)/_emptyListButton", screen);
+            Assert.DoesNotContain("_selectInventoryDialogPrefab(Clone)/_listParent", screen);
+            Assert.Contains("location: Shop", Play("click _emptyListButton"));
             Assert.Contains("location: Shop", Play("click _inventoryButton", "click _emptyListButton"));
         }
 

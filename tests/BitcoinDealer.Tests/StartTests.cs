@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using BitcoinDealer.Player;
+using Branovia.BitcoinDealer.App;
+using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.FleaMarket;
 using Branovia.BitcoinDealer.Library.View;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -167,6 +170,30 @@ namespace BitcoinDealer.Tests
 
             // The start money is granted once only, so the reset value stays.
             Assert.Contains("_moneyText: $0", Start());
+        }
+
+        [Fact]
+        public void TamperedRowValuesAreResetAndSavedWithTheirHashes()
+        {
+            Start();
+            Play("click _skipButton", "click _mapButton", "click Map/Shop", "click Map/Shop", "click Top4", "click _buyButton",
+                "click _mapButton", "click Map/Home", "click Map/Home", "click _pcButton", "click _fleaMarketButton",
+                "click _addButton", "click _selectButton", "click _yesButton");
+            long before = DateTime.UtcNow.Ticks;
+            // Edited in the database without their hashes.
+            InventoryUtils.GetAllFarms().Single().Price = 12345;
+            FleaMarketProduct product = BitcoinStaticContainer.BitcoinDataHelper.GetFleaMarketProducts().Single();
+            product.StartTime = 1;
+            product.PriceUpdateTime = 1;
+            Assert.Throws<SystemException>(() => InventoryUtils.GetAllFarms().Single().GetPrice());
+            Assert.Throws<SystemException>(() => product.GetStartTime());
+            Assert.Throws<SystemException>(() => product.GetPriceUpdateTime());
+
+            Start();
+            Assert.Equal(0, InventoryUtils.GetAllFarms().Single().GetPrice());
+            product = BitcoinStaticContainer.BitcoinDataHelper.GetFleaMarketProducts().Single();
+            Assert.InRange(product.GetStartTime(), before, DateTime.UtcNow.Ticks);
+            Assert.InRange(product.GetPriceUpdateTime(), before, DateTime.UtcNow.Ticks);
         }
     }
 

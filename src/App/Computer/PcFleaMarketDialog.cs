@@ -28,11 +28,12 @@ namespace Branovia.BitcoinDealer.App.Computer
             _farms = InventoryUtils.GetAllFarms().ToList();
             _products = BitcoinStaticContainer.BitcoinDataHelper.GetFleaMarketProducts();
 
-            foreach (var product in _products)
+            foreach (var product in _products.ToList())
             {
                 if (_farms.FirstOrDefault(farm => product.FarmId == farm.Id) == null)
                 {
                     BitcoinStaticContainer.BitcoinDataHelper.Delete(product);
+                    _products.Remove(product);
                 }
             }
 

@@ -70,7 +70,7 @@ namespace Branovia.BitcoinDealer.App.DataSaving
             {
                 var curTime = startTime > 0 ? startTime : DateTime.UtcNow.Ticks;
                 CheckValue(WorkingTimeLeft, WorkingTimeLeftHash, ResetWorkingTimeLeft);
-                var passedTime = Math.Abs(MathA.Clamp(curTime - oldStartTime, 0, WorkingTimeLeft));
+                var passedTime = Math.Abs(MathA.Clamp(curTime - oldStartTime, 0, WorkingTimeLeft / 24));
                 AddWorkingTimeLeft(-passedTime * 24);
                 AddTimeInWork(passedTime * 24);
             }
@@ -149,7 +149,7 @@ namespace Branovia.BitcoinDealer.App.DataSaving
 
         private void ResetPrice()
         {
-            Currency = Currency.None;
+            Price = 0;
         }
 
         public Currency GetCurrency()

@@ -182,6 +182,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 				FarmSlotViewData viewData = _slotDatas.FirstOrDefault(data => data.InventoryFarm == farm);
 				if (viewData != null)
 				{
+					viewData.SetInventoryFarm(farm);
 					viewData.UpdateProgress(DateTime.UtcNow.Ticks);
 				}
 			}
@@ -191,6 +192,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 				FarmSlotViewData viewData = _slotDatas.FirstOrDefault(data => data.InventoryFarm == farm);
 				if (viewData != null)
 				{
+					viewData.SetInventoryFarm(farm);
 					viewData.UpdateProgress(DateTime.UtcNow.Ticks);
 				}
 			}
@@ -239,7 +241,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			movingZ.Interpolator = new AccelerateInterpolator();
 			movingZ.Duration = 0.9f;
 			movingZ.Move(startPosition,
-				(movingZ.transform.position + new Vector3(-4.624f, -0.248f)) / 2 + new Vector3(0, 3, 0),
+				(startPosition + new Vector3(-4.624f, -0.248f)) / 2 + new Vector3(0, 3, 0),
 				new Vector3(-4.624f, -0.248f), () =>
 				{
 					movingObject.SetActive(false);

@@ -172,6 +172,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                         _items.Remove (farm);
 
                         _listView.OnItemRemoved (index);
+                        UpdateEmptyState ();
                         StaticContainer.SoundPlayer.PlaySound ("10_farm_change");
                     });
             }

@@ -46,6 +46,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
             _inventoryFarms = inventoryFarms;
             _selectedFarms = selectedFarms;
             _listView.OnItemsChanged();
+            UpdateEmptyState();
             _callback = callback;
         }
 

@@ -84,11 +84,15 @@ namespace Branovia.BitcoinDealer.App.Post
             position.y += 2.4f;
 
             PostUtils.RemovePackage(package);
-            switch (package.FarmType)
+            switch (package.GetFarmType())
             {
                 case Farming.FarmType.None:
                     {
                         // empty, skip
+                        int index = _packages.IndexOf(package);
+                        _packages.Remove(package);
+                        _packagesList.OnItemRemoved(index);
+                        UpdateEmptyState();
                         break;
                     }
                 default:

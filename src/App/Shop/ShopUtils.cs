@@ -68,12 +68,12 @@ namespace Branovia.BitcoinDealer.App.Shop
         public static List<FarmType> GetLockedFarmTypes()
         {
             List<FarmType> result = new List<FarmType>();
-            for (int i = FarmTypeItem.NormalFarmTypes.Count - 1; i >= 0; i--)
+            for (int i = 0; i < FarmTypeItem.NormalFarmTypes.Count; i++)
             {
                 var farmType = FarmTypeItem.NormalFarmTypes[i];
                 if (!InventoryUtils.IsFarmUnlocked(farmType))
                 {
-                    result.Insert(0, farmType);
+                    result.Add(farmType);
                     if (result.Count >= ShopFarmTypesCount)
                     {
                         break;

@@ -34,8 +34,9 @@ namespace Branovia.BitcoinDealer.App.Tasks
 		
 		public void SetTaskCompleted(Task task, bool completed)
 		{
+			bool newlyCompleted = completed && !TaskUtils.IsTaskCompleted(task);
 			TaskUtils.SetTaskCompleted(task, completed);
-			if (TaskItem.Items.ContainsKey(task) && TaskItem.Items[task] != null && TaskItem.Items[task].Reward)
+			if (newlyCompleted && TaskItem.Items.ContainsKey(task) && TaskItem.Items[task] != null && TaskItem.Items[task].Reward)
 			{
 				CurrencyUtils.AddMoneyCount(Reward);
 				Messenger.Broadcast("MessengerKeys_money_count_changed");                
@@ -187,8 +188,8 @@ namespace Branovia.BitcoinDealer.App.Tasks
 			TextTaskView taskView = taskViewGameObject.GetComponent<TextTaskView>();
 			taskView.Setup(taskItem);
 			taskView.Callback = callback;
-			taskItem.OnTaskShown(_currentTaskView, this);
 			_currentTaskView = taskView;
+			taskItem.OnTaskShown(_currentTaskView, this);
 		}
 
 		public void OnActionClicked()

@@ -64,6 +64,9 @@ namespace Branovia.BitcoinDealer.Library.Common {
                 NPBinding.CloudServices.SetString(DataKey, dataJson);
                 NPBinding.CloudServices.Synchronise();
             }
+            else {
+                completedHandler.Invoke(false);
+            }
         }
 
         /// <summary>
@@ -83,6 +86,9 @@ namespace Branovia.BitcoinDealer.Library.Common {
                 _completeHandler = completedHandler;
                 CloudServices.KeyValueStoreDidSynchroniseEvent += OnGameLoaded;
                 NPBinding.CloudServices.Synchronise();
+            }
+            else {
+                completedHandler.Invoke(false);
             }
         }
 

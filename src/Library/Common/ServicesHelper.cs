@@ -50,13 +50,13 @@ namespace Branovia.BitcoinDealer.Library.Common {
                 return;
             }
             if (NPBinding.GameServices.LocalUser.IsAuthenticated) {
-                OnSignInChanged(true);
+                OnSignInChanged?.Invoke(true);
                 completedHandler.Invoke(true);
                 return;
             }
             NPBinding.GameServices.LocalUser.Authenticate((bool success, string error) => {
                 if (success) {
-                    OnSignInChanged(true);
+                    OnSignInChanged?.Invoke(true);
                 }
                 completedHandler.Invoke(success);
                 Debug.Log("[ServiceHelper] SignInServices : success='" + success + "'; error='" + error + "'");
@@ -73,13 +73,13 @@ namespace Branovia.BitcoinDealer.Library.Common {
                 return;
             }
             if (!NPBinding.GameServices.LocalUser.IsAuthenticated) {
-                OnSignInChanged(false);
+                OnSignInChanged?.Invoke(false);
                 completedHandler.Invoke(true);
                 return;
             }
             NPBinding.GameServices.LocalUser.SignOut((bool success, string error) => {
                 if (success) {
-                    OnSignInChanged(false);
+                    OnSignInChanged?.Invoke(false);
                 }
                 completedHandler.Invoke(success);
                 Debug.Log("[ServiceHelper] SignOutServices : success='" + success + "'; error='" + error + "'");

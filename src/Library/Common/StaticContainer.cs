@@ -2,8 +2,8 @@
  * Keeps one persistent object that owns the game's service components and exposes them through
  * static properties, so any script can reach them without a scene reference. Awake decides which
  * instance survives. The first instance publishes its components and is kept across scene loads,
- * while any later copy marks itself redundant and destroys its own object. Start subscribes to
- * sign-in and purchase events, which reach two empty hooks that subclasses override.
+ * while any later copy marks itself redundant and destroys its own object. The first instance's Start
+ * subscribes to sign-in and purchase events, which reach two empty hooks that subclasses override.
  */
 using Branovia.BitcoinDealer.Library.Data;
 using Branovia.BitcoinDealer.Library.L10n;
@@ -83,6 +83,7 @@ namespace Branovia.BitcoinDealer.Library.Common
 
         protected virtual void Start()
         {
+            if (Redundant) return;
             ServicesHelper.OnSignInChanged += OnSignedChanged;
             PremPurchaseHelper.OnApplyPurchase += OnApplyPurchase;
         }

@@ -62,6 +62,7 @@ namespace Branovia.BitcoinDealer.Library.View
         {
             if (visible)
             {
+                if (_caretUpdateCoroutine != null) StopCoroutine(_caretUpdateCoroutine);
                 _caretUpdateCoroutine = StartCoroutine(BlinkCaret());
             }
             else
@@ -89,10 +90,10 @@ namespace Branovia.BitcoinDealer.Library.View
             // before its width is measured.
             yield return new WaitForEndOfFrame();
             float textWidth = TextViewUtils.GetOneLineTextWidth(CountText.GetComponent<Text>());
-            // Half the text width, capped at the text box width and scaled by the text's x scale.
-            // Example: text 80 wide in a box 200 wide at scale 1 gives x = 40.
+            // Half the text width, capped at the text box width and scaled by the text's x scale, right of
+            // the caret's initial x. Example: text 80 wide in a box 200 wide at scale 1 gives x = 40.
             float x = Mathf.Min(textWidth, CountText.GetComponent<RectTransform>().sizeDelta.x) / 2f * CountText.transform.localScale.x;
-            _caretObject.transform.position = new Vector2(x, _caretInitPosition.y);
+            _caretObject.transform.position = new Vector2(_caretInitPosition.x + x, _caretInitPosition.y);
         }
 
         private IEnumerator BlinkCaret()
