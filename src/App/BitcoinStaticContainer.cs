@@ -44,7 +44,7 @@ namespace Branovia.BitcoinDealer.App
             {
                 DataHelper.SetLong(StartMoneyApplied, 1);
                 Currencies.CurrencyUtils.AddMoneyCount(10000);
-                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
             }
 
             if (DataHelper.GetLong(FirstRunTime) == 0)

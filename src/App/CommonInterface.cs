@@ -32,7 +32,7 @@ namespace Branovia.BitcoinDealer.App
 
         private void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_money_count_changed", UpdateMoney);
+            Messenger.AddListener(MessengerKeys.MoneyCountChanged, UpdateMoney);
         }
 
         private void Start()
@@ -57,7 +57,7 @@ namespace Branovia.BitcoinDealer.App
                             {
                                 Currencies.CurrencyUtils.AddMoneyCount(1000);
                                 StaticContainer.SoundPlayer.PlaySound("19_money_get", 1f);
-                                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
                             });
                         }, null);
                 });
@@ -101,7 +101,7 @@ namespace Branovia.BitcoinDealer.App
 
         private void OnDisable()
         {
-            Messenger.RemoveListener("MessengerKeys_money_count_changed", UpdateMoney);
+            Messenger.RemoveListener(MessengerKeys.MoneyCountChanged, UpdateMoney);
         }
 
         private void UpdateMoney()

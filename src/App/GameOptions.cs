@@ -270,7 +270,7 @@ namespace Branovia.BitcoinDealer.App
                     SaveCurrentData ();
                     ReadRateUpdates ();
 
-                    Messenger.Broadcast ("MessengerKeys_currency_rates_changed");
+                    Messenger.Broadcast (MessengerKeys.CurrencyRatesChanged);
                 }
                 else
                 {
@@ -285,7 +285,7 @@ namespace Branovia.BitcoinDealer.App
                         ReadRateUpdates ();
                     }
 
-                    Messenger.Broadcast ("MessengerKeys_currency_rates_changed");
+                    Messenger.Broadcast (MessengerKeys.CurrencyRatesChanged);
                 }
 
                 yield return new WaitForSeconds (10);

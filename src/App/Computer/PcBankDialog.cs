@@ -121,8 +121,8 @@ namespace Branovia.BitcoinDealer.App.Computer
                                 break;
                         }
 
-                        Messenger.Broadcast("MessengerKeys_money_count_changed");
-                        Messenger.Broadcast("MessengerKeys_bank_money_count_changed");
+                        Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
+                        Messenger.Broadcast(MessengerKeys.BankMoneyCountChanged);
                         Hide();
                     }
                 }

@@ -72,8 +72,8 @@ namespace Branovia.BitcoinDealer.App.Computer
             UpdateMoneyCount();
             _currenciesList.OnItemChanged(_listCurrencies.IndexOf(currency));
             StaticContainer.SoundPlayer.PlaySound("19_money_get");
-            Messenger.Broadcast("MessengerKeys_money_count_changed");
-            Messenger.Broadcast("MessengerKeys_bank_money_count_changed");
+            Messenger.Broadcast(MessengerKeys.CurrencyCountChanged);
+            Messenger.Broadcast(MessengerKeys.BankMoneyCountChanged);
         }
 
         public void BuyCurrency(PcExchangeView view, Currency currency, ObusfactedLong rate)
@@ -93,8 +93,8 @@ namespace Branovia.BitcoinDealer.App.Computer
             UpdateMoneyCount();
             _currenciesList.OnItemChanged(_listCurrencies.IndexOf(currency));
             StaticContainer.SoundPlayer.PlaySound("18_money_spend");
-            Messenger.Broadcast("MessengerKeys_money_count_changed");
-            Messenger.Broadcast("MessengerKeys_bank_money_count_changed");
+            Messenger.Broadcast(MessengerKeys.CurrencyCountChanged);
+            Messenger.Broadcast(MessengerKeys.BankMoneyCountChanged);
         }
     }
 }

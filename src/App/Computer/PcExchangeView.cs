@@ -44,7 +44,7 @@ namespace Branovia.BitcoinDealer.App.Computer
 
         private void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_currency_rates_changed", UpdateRates);
+            Messenger.AddListener(MessengerKeys.CurrencyRatesChanged, UpdateRates);
         }
 
         private void Start()
@@ -60,7 +60,7 @@ namespace Branovia.BitcoinDealer.App.Computer
 
         private void OnDisable()
         {
-            Messenger.RemoveListener("MessengerKeys_currency_rates_changed", UpdateRates);
+            Messenger.RemoveListener(MessengerKeys.CurrencyRatesChanged, UpdateRates);
         }
 
         public void Setup(CurrencySpritesContainer spritesContainer, Currency currency, ICallback callback)

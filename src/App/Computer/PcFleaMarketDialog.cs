@@ -68,7 +68,7 @@ namespace Branovia.BitcoinDealer.App.Computer
                 InventoryUtils.DeleteFarm(farm);
                 BitcoinStaticContainer.BitcoinDataHelper.Delete(product);
                 CurrencyUtils.AddMoneyCount(product.Price);
-                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
 
                 _fleaMarketList.OnItemRemoved(_products.IndexOf(product));
                 _products.Remove(product);

@@ -60,7 +60,7 @@ namespace Branovia.BitcoinDealer.App.Computer
                         package.SetStartTime(System.DateTime.UtcNow.Ticks);
                         PostUtils.AddPackage(package);
                         StaticContainer.SoundPlayer.PlaySound("18_money_spend", 1.0f);
-                        Messenger.Broadcast("MessengerKeys_money_count_changed");
+                        Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
 
                         FindObjectOfType<TaskController>().OnPackageOrdered(package);
 

@@ -16,7 +16,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_bank_money_count_changed", UpdateCount);
+            Messenger.AddListener(MessengerKeys.BankMoneyCountChanged, UpdateCount);
         }
 
         private void Start()
@@ -26,7 +26,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnDisable()
         {
-            Messenger.RemoveListener("MessengerKeys_bank_money_count_changed", UpdateCount);
+            Messenger.RemoveListener(MessengerKeys.BankMoneyCountChanged, UpdateCount);
         }
 
         public void UpdateCount()

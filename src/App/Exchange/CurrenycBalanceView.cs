@@ -27,7 +27,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
         
 		void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_money_count_changed", UpdateCount);
+            Messenger.AddListener(MessengerKeys.CurrencyCountChanged, UpdateCount);
         }
         
 		void Start()
@@ -37,7 +37,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 		
 		void OnDisable()
         {
-			Messenger.RemoveListener("MessengerKeys_money_count_changed", UpdateCount);
+			Messenger.RemoveListener(MessengerKeys.CurrencyCountChanged, UpdateCount);
 		}
         
 		public void UpdateCount()

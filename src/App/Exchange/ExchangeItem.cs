@@ -27,7 +27,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_currency_rates_changed", UpdateRates);
+            Messenger.AddListener(MessengerKeys.CurrencyRatesChanged, UpdateRates);
         }
 
         private void Start()
@@ -38,7 +38,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnDisable()
         {
-            Messenger.RemoveListener("MessengerKeys_currency_rates_changed", UpdateRates);
+            Messenger.RemoveListener(MessengerKeys.CurrencyRatesChanged, UpdateRates);
         }
 
         private void UpdateRates()

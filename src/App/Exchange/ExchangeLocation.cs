@@ -72,8 +72,8 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnExchangeCompleted(Currency currency)
         {
-            Messenger.Broadcast("MessengerKeys_bank_money_count_changed");
-            Messenger.Broadcast("MessengerKeys_money_count_changed");
+            Messenger.Broadcast(MessengerKeys.BankMoneyCountChanged);
+            Messenger.Broadcast(MessengerKeys.CurrencyCountChanged);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnEnable()
         {
-            Messenger.AddListener("MessengerKeys_currency_rates_changed", UpdateItems);
+            Messenger.AddListener(MessengerKeys.CurrencyRatesChanged, UpdateItems);
         }
 
         private void Start()
@@ -33,7 +33,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
 
         private void OnDisable()
         {
-            Messenger.RemoveListener("MessengerKeys_currency_rates_changed", UpdateItems);
+            Messenger.RemoveListener(MessengerKeys.CurrencyRatesChanged, UpdateItems);
         }
 
         private void UpdateItems()

@@ -79,7 +79,7 @@ namespace Branovia.BitcoinDealer.App.Farming
                 ElectricityUtils.SetLastPayTime(DateTime.UtcNow.Ticks);
                 StaticContainer.SoundPlayer.PlaySound("18_money_spend", 1f);
 
-                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
 
                 if (_forced)
                 {

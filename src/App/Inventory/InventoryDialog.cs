@@ -163,7 +163,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                     {
                         CurrencyUtils.AddMoneyCount (InventoryUtils.GetSellPrice (farm));
                         StaticContainer.SoundPlayer.PlaySound ("19_money_get");
-                        Messenger.Broadcast ("MessengerKeys_money_count_changed");
+                        Messenger.Broadcast (MessengerKeys.MoneyCountChanged);
 
                         _callback.OnSellFarm (farm);
                         InventoryUtils.DeleteFarm (farm);

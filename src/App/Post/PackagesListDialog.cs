@@ -33,7 +33,7 @@ namespace Branovia.BitcoinDealer.App.Post
             {
                 Debug.Log("[PLD] _emptyListButton.onClick : ");
 
-                StaticContainer.SceneData.AddObject("ComputerScene_shop_post", true);
+                StaticContainer.SceneData.AddObject(Computer.ComputerScene.ShowPostDialogDataKey, true);
                 FindObjectOfType<BitcoinCommonScene>()
                     .ChangeLocation(Map.Location.Comp);
             });

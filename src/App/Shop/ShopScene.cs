@@ -139,7 +139,7 @@ namespace Branovia.BitcoinDealer.App.Shop
 
                 InventoryUtils.AddFarm(farmShopItem.Farm);
                 StaticContainer.SoundPlayer.PlaySound("18_money_spend");
-                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
 
                 farmView.SetupFarm(_spritesContainer, null);
                 _farmShopItems.Remove(farmShopItem);

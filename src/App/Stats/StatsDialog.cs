@@ -88,7 +88,7 @@ namespace Branovia.BitcoinDealer.App.Stats
             if (CurrencyUtils.GetMoneyCount() >= price)
             {
                 CurrencyUtils.AddMoneyCount(-price);
-                Messenger.Broadcast("MessengerKeys_money_count_changed");
+                Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
                 var repairWorkingTime = InventoryUtils.GetFarmRepairWorkingTime(farm);
                 // Stopped first, so the time since the worn-out farm's last start is not taken from the new working time.
                 _callback.SetFarmOn(farm, false);

@@ -39,7 +39,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
 			if (newlyCompleted && TaskItem.Items.ContainsKey(task) && TaskItem.Items[task] != null && TaskItem.Items[task].Reward)
 			{
 				CurrencyUtils.AddMoneyCount(Reward);
-				Messenger.Broadcast("MessengerKeys_money_count_changed");                
+				Messenger.Broadcast(MessengerKeys.MoneyCountChanged);                
 				StaticContainer.SoundPlayer.PlaySound("19_money_get", 1);
 			}
 		}

@@ -136,10 +136,10 @@ namespace Branovia.BitcoinDealer.App.View
                     FindObjectOfType<FarmsController>()?.Restart();
                     FindObjectOfType<ShopScene>()?.Restart();
 
-                    Messenger.Broadcast("MessengerKeys_bank_money_count_changed");
-                    Messenger.Broadcast("MessengerKeys_money_count_changed");
-                    Messenger.Broadcast("MessengerKeys_currency_rates_changed");
-                    Messenger.Broadcast("MessengerKeys_money_count_changed");
+                    Messenger.Broadcast(MessengerKeys.BankMoneyCountChanged);
+                    Messenger.Broadcast(MessengerKeys.MoneyCountChanged);
+                    Messenger.Broadcast(MessengerKeys.CurrencyRatesChanged);
+                    Messenger.Broadcast(MessengerKeys.CurrencyCountChanged);
                     Messenger.Broadcast("MessengerKeys_nuclear_reactor_purchased");
 
                     FindObjectOfType<BitcoinDialogContainer>().ShowToast("LoadingCompleted_success_toast");
