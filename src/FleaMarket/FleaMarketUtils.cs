@@ -21,7 +21,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 
         public static long GetDuration(InventoryFarm farm)
         {
-            return 36000000000L;
+            return System.TimeSpan.TicksPerHour;
         }
     }
 }

@@ -70,9 +70,9 @@ namespace Branovia.BitcoinDealer.App.DataSaving
             {
                 var curTime = startTime > 0 ? startTime : DateTime.UtcNow.Ticks;
                 CheckValue(WorkingTimeLeft, WorkingTimeLeftHash, ResetWorkingTimeLeft);
-                var passedTime = Math.Abs(MathA.Clamp(curTime - oldStartTime, 0, WorkingTimeLeft / 24));
-                AddWorkingTimeLeft(-passedTime * 24);
-                AddTimeInWork(passedTime * 24);
+                var passedTime = Math.Abs(MathA.Clamp(curTime - oldStartTime, 0, WorkingTimeLeft / AppConstants.TimeScale));
+                AddWorkingTimeLeft(-passedTime * AppConstants.TimeScale);
+                AddTimeInWork(passedTime * AppConstants.TimeScale);
             }
 
             StartTime = startTime;
@@ -96,7 +96,7 @@ namespace Branovia.BitcoinDealer.App.DataSaving
             CheckValue(WorkingTimeLeft, WorkingTimeLeftHash, ResetWorkingTimeLeft);
             if (GetStartTime() > 0)
             {
-                return WorkingTimeLeft - (curTime - GetStartTime()) * 24;
+                return WorkingTimeLeft - (curTime - GetStartTime()) * AppConstants.TimeScale;
             }
             return WorkingTimeLeft;
         }
@@ -124,7 +124,7 @@ namespace Branovia.BitcoinDealer.App.DataSaving
         {
             if (GetStartTime() > 0)
             {
-                return TimeInWork + (now - GetStartTime()) * 24;
+                return TimeInWork + (now - GetStartTime()) * AppConstants.TimeScale;
             }
             return TimeInWork;
         }

@@ -33,12 +33,12 @@ namespace Branovia.BitcoinDealer.App.Farming
             _cancelButton.onClick.AddListener(Hide);
             _payButton.onClick.AddListener(Pay);
 
-            _prevValueText.SetText("ElectricityDialog_w_format", ElectricityUtils.GetPaidCount() / 1000000);
+            _prevValueText.SetText("ElectricityDialog_w_format", ElectricityUtils.GetPaidCount() / ElectricityUtils.MicroInOne);
             _countToPayMicroWH = new ObusfactedLong(ElectricityUtils.GetUsedCountMicroWH());
-            _currValueText.SetText("ElectricityDialog_w_format", (ElectricityUtils.GetPaidCount() + _countToPayMicroWH.Value) / 1000000);
+            _currValueText.SetText("ElectricityDialog_w_format", (ElectricityUtils.GetPaidCount() + _countToPayMicroWH.Value) / ElectricityUtils.MicroInOne);
             
-            Debug.Log("[ElectricityDialog] Start : " + ElectricityUtils.GetPaidCount() / 1000000 + "; " + (ElectricityUtils.GetPaidCount() + _countToPayMicroWH.Value) / 1000000 + "; " + _countToPayMicroWH.Value);
-            _consumedText.SetText("ElectricityDialog_w_format", _countToPayMicroWH.Value / 1000000);
+            Debug.Log("[ElectricityDialog] Start : " + ElectricityUtils.GetPaidCount() / ElectricityUtils.MicroInOne + "; " + (ElectricityUtils.GetPaidCount() + _countToPayMicroWH.Value) / ElectricityUtils.MicroInOne + "; " + _countToPayMicroWH.Value);
+            _consumedText.SetText("ElectricityDialog_w_format", _countToPayMicroWH.Value / ElectricityUtils.MicroInOne);
             _costText.SetText("money_format", ElectricityUtils.PriceFor100KWH);
             _payForMonthText.SetText("money_format", CalculatePrice());
             _summText.SetText("money_format", CalculatePrice());
@@ -58,7 +58,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 
         private long CalculatePrice()
         {
-            return MathA.Round(2 * (double)_countToPayMicroWH.Value / ElectricityUtils.MicroInKilo / 100);
+            return MathA.Round(ElectricityUtils.PriceFor100KWH * (double)_countToPayMicroWH.Value / ElectricityUtils.MicroInKilo / 100);
         }
 
         private void Pay()

@@ -16,7 +16,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			public CurrencyDurationData(Currency currency, double perDayFloatReal)
 			{
 				Currency = currency;
-				Duration = new ObusfactedLong((long)(8.64E+11 / (perDayFloatReal * Mathf.Pow(10f, (float)CurrencyItem.Items[currency].FractionValue))));
+				Duration = new ObusfactedLong((long)(TimeSpan.TicksPerDay / (perDayFloatReal * Mathf.Pow(10f, (float)CurrencyItem.Items[currency].FractionValue))));
 			}
 
 			public Currency Currency { get; }
@@ -154,7 +154,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 
 		public long GetScaledDuration(Currency currency)
 		{
-			return GetDuration(currency) / 24;
+			return GetDuration(currency) / AppConstants.TimeScale;
 		}
 	}
 }

@@ -58,12 +58,12 @@ namespace Branovia.BitcoinDealer.App.Farming
 
 		public static long GetFarmedMoneyCount()
 		{
-			return BitcoinStaticContainer.BitcoinDataHelper.GetLong("FarmUtils_farmed_money_count");
+			return BitcoinStaticContainer.BitcoinDataHelper.GetLong(FarmedMoneyCount);
 		}
 
 		public static void AddFarmedMoneyCount(long count)
 		{
-			BitcoinStaticContainer.BitcoinDataHelper.AppendLong("FarmUtils_farmed_money_count", count);
+			BitcoinStaticContainer.BitcoinDataHelper.AppendLong(FarmedMoneyCount, count);
 		}
 
 		public static bool IsSlotUnlocked(FarmSlot slot)
@@ -87,7 +87,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			case FarmSlot.Home6:
 				return BitcoinStaticContainer.BitcoinDataHelper.GetLong(FarmSlotUnlockPrefPrefix + FarmSlot.Home6) > 0;
 			case FarmSlot.Home7:
-				return ticks - num > 864000000000L;
+				return ticks - num > TimeSpan.TicksPerDay;
 			case FarmSlot.Home8:
 				return ticks - num > 2592000000000L;
 			case FarmSlot.Home9:

@@ -380,7 +380,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			public void OnFarmClicked()
 			{
 				long timePopValue = TimeSpan.TicksPerHour / 2;
-				_startTime.Value -= timePopValue / 24;
+				_startTime.Value -= timePopValue / AppConstants.TimeScale;
 				FarmUtils.StartMine(_inventoryFarm, _startTime.Value);
 			}
 

@@ -681,8 +681,8 @@ namespace Branovia.BitcoinDealer.App.Tasks
 					_onActionClicked = (TaskView view, ITaskCallback callback) => {},
 					_onMoneyDeposited = (view, c, callback) => 
 					{
-						var count = BitcoinStaticContainer.BitcoinDataHelper.AppendLong("TaskController_task_completed_", c);
-						if(count >= 2000)
+						var count = BitcoinStaticContainer.BitcoinDataHelper.AppendLong(TaskUtils.DepositTaskValuePref, c);
+						if(count >= TaskUtils.DepositTaskTargetValue)
 								SetTasksCompletedAndNotify<PcBankDialog>(callback,
 										Task.PcOpenBank,
 										Task.PcBankInfo,

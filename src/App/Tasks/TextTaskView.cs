@@ -19,7 +19,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
             {
                 // The reward amount passed to the format is always 500.
                 _text.SetMultiText(" ", new Tuple<string, object[]>(taskItem.TextKey, new object[0]),
-                    new Tuple<string, object[]>("TaskController_reward_format", new object[] {500L}));
+                    new Tuple<string, object[]>("TaskController_reward_format", new object[] {TaskController.Reward}));
             }
             else
             {
