@@ -77,7 +77,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 
         public long GetDuration()
         {
-            CheckValue(Duration, DurationHash, ResetDurationReduce);
+            CheckValue(Duration, DurationHash, ResetDuration);
             return Duration;
         }
 
@@ -87,7 +87,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
             DurationHash = HashHelper.GetHash(GetStringForHash(Duration));
         }
 
-        private void ResetDurationReduce()
+        private void ResetDuration()
         {
             Duration = 0;
         }

@@ -11,9 +11,9 @@ namespace Branovia.BitcoinDealer.FleaMarket
     {
         public static long GetStartPrice(InventoryFarm farm)
         {
-            FarmTypeItem farmType = FarmTypeItem.Items[farm.FarmType];
-            long price = farmType.Price.Value;
-            long workingTime = farmType.WorkingTime.Value;
+            FarmTypeItem farmTypeItem = FarmTypeItem.Items[farm.FarmType];
+            long price = farmTypeItem.Price.Value;
+            long workingTime = farmTypeItem.WorkingTime.Value;
             // A quarter of the farm type's price, scaled by remaining working time: price 1000,
             // working time 100 and 40 left gives 100.
             return (long)((double)price * farm.GetWorkingTimeLeft() / workingTime * 0.25);

@@ -37,7 +37,7 @@ namespace Branovia.BitcoinDealer.App.Computer
         [SerializeField]
         private Button _completeButton;
 
-        private CompleteClickHandler _onCompleteClickedClicked;
+        private CompleteClickHandler _onCompleteClicked;
 
         private FarmSpritesContainer _spritesContainer;
         private FleaMarketProduct _product;
@@ -55,7 +55,7 @@ namespace Branovia.BitcoinDealer.App.Computer
 
         private void Start()
         {
-            _completeButton.onClick.AddListener(() => { _onCompleteClickedClicked.Invoke(this, _product, _farm); });
+            _completeButton.onClick.AddListener(() => { _onCompleteClicked.Invoke(this, _product, _farm); });
         }
 
         private void OnCountdownEnd()
@@ -78,12 +78,12 @@ namespace Branovia.BitcoinDealer.App.Computer
             _spritesContainer = spritesContainer;
             _product = product;
             _farm = farm;
-            _onCompleteClickedClicked = onCompleteClicked;
+            _onCompleteClicked = onCompleteClicked;
 
-            var FARM_TYPE_ITEM = FarmTypeItem.Items[_farm.FarmType];
+            var farmTypeItem = FarmTypeItem.Items[_farm.FarmType];
 
-            var maxPrice = FARM_TYPE_ITEM.Price.Value;
-            var workingTime = FARM_TYPE_ITEM.WorkingTime.Value;
+            var maxPrice = farmTypeItem.Price.Value;
+            var workingTime = farmTypeItem.WorkingTime.Value;
 
             _targetPriceGrow = new ObusfactedLong(
                 MathA.Min((long) (maxPrice * (double) _farm.GetWorkingTimeLeft() / workingTime * 1.4), maxPrice) -
@@ -131,13 +131,13 @@ namespace Branovia.BitcoinDealer.App.Computer
                 now - _product.GetPriceUpdateTime());
             if (deltaTime > MinInterval)
             {
-                var p = Math.Max(0,
+                var upValue = Math.Max(0,
                     (long) ((_targetPriceGrow.Value + MathA.Random(0, 2 * _targetPriceMagnitude.Value) -
                              _targetPriceMagnitude.Value) *
                             (deltaTime / (double) _product.GetDuration())));
-                var price = _product.AddPrice(p);
+                var price = _product.AddPrice(upValue);
 
-                UpdatePrice(price, p);
+                UpdatePrice(price, upValue);
                 _product.SetPriceUpdateTime(now);
                 BitcoinStaticContainer.BitcoinDataHelper.Save(_product);
             }

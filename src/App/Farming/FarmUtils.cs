@@ -68,11 +68,11 @@ namespace Branovia.BitcoinDealer.App.Farming
 
 		public static bool IsSlotUnlocked(FarmSlot slot)
 		{
-			long num = BitcoinStaticContainer.GetFirstRunTime();
+			long firstRunTime = BitcoinStaticContainer.GetFirstRunTime();
 			long ticks = DateTime.UtcNow.Ticks;
-			if (num == 0L)
+			if (firstRunTime == 0L)
 			{
-				num = ticks;
+				firstRunTime = ticks;
 			}
 			switch (slot)
 			{
@@ -87,11 +87,11 @@ namespace Branovia.BitcoinDealer.App.Farming
 			case FarmSlot.Home6:
 				return BitcoinStaticContainer.BitcoinDataHelper.GetLong(FarmSlotUnlockPrefPrefix + FarmSlot.Home6) > 0;
 			case FarmSlot.Home7:
-				return ticks - num > TimeSpan.TicksPerDay;
+				return ticks - firstRunTime > TimeSpan.TicksPerDay;
 			case FarmSlot.Home8:
-				return ticks - num > 2592000000000L;
+				return ticks - firstRunTime > 2592000000000L;
 			case FarmSlot.Home9:
-				return ticks - num > 6048000000000L;
+				return ticks - firstRunTime > 6048000000000L;
 			default:
 				throw new ArgumentOutOfRangeException("slot", slot, null);
 			}
@@ -109,7 +109,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 		{
 			if (BitcoinStaticContainer.BitcoinDataHelper.GetLong(FarmSlotUnlockPrefPrefix + FarmSlot.Home6) <= 0)
 			{
-				Currency[] array = new Currency[5]
+				Currency[] currencies = new Currency[5]
 				{
 					Currency.Bitcoin,
 					Currency.Ethereum,
@@ -117,7 +117,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 					Currency.Dash,
 					Currency.Monero
 				};
-				if (array.All((Currency c) => CurrencyUtils.GetCurrencyCount(c) > 0))
+				if (currencies.All((Currency c) => CurrencyUtils.GetCurrencyCount(c) > 0))
 				{
 					BitcoinStaticContainer.BitcoinDataHelper.SetLong(FarmSlotUnlockPrefPrefix + FarmSlot.Home6, 1L);
 				}

@@ -69,8 +69,8 @@ namespace Branovia.BitcoinDealer.App.Farming
 				}
 				if (type != 0)
 				{
-					GameObject gameObject = Object.FindObjectOfType<FarmSamplesContainer>().GetFarmObjectSample(type, _side);
-					_farmObject = Object.Instantiate(gameObject);
+					GameObject farmSample = Object.FindObjectOfType<FarmSamplesContainer>().GetFarmObjectSample(type, _side);
+					_farmObject = Object.Instantiate(farmSample);
 					_farmObject.transform.position = base.transform.position;
 					_farmObject.SetActive(true);
 					_buttonSetup.GetComponent<Image>().color = OpaqueButtonColor;

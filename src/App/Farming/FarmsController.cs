@@ -82,16 +82,16 @@ namespace Branovia.BitcoinDealer.App.Farming
 		{
 			if (FarmUtils.IsSlotUnlocked(viewData.Slot))
 			{
-				var list = new List<InventoryFarm>();
+				var farms = new List<InventoryFarm>();
 				var selected = new List<InventoryFarm>();
 				if (viewData.InventoryFarm != null)
 				{
-					list.Add(viewData.InventoryFarm);
+					farms.Add(viewData.InventoryFarm);
 					selected.Add(viewData.InventoryFarm);
 				}
-				list.AddRange(InventoryUtils.GetFreeFarms());
+				farms.AddRange(InventoryUtils.GetFreeFarms());
 				FindObjectOfType<BitcoinDialogContainer>()
-					.ShowInventorySelectDialog(list, selected, new SelectFarmCallback(this, viewData.Slot), hiddenHandler);
+					.ShowInventorySelectDialog(farms, selected, new SelectFarmCallback(this, viewData.Slot), hiddenHandler);
 			}
 			else 
 			{

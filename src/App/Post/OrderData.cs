@@ -41,9 +41,9 @@ namespace Branovia.BitcoinDealer.App.Post
 			return Price;
 		}
 
-		public void SetPrice(long time)
+		public void SetPrice(long price)
 		{
-			Price = time;
+			Price = price;
 			PriceHash = HashHelper.GetHash(GetStringForHash(Price));
 		}
 

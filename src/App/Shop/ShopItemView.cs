@@ -30,7 +30,7 @@ namespace Branovia.BitcoinDealer.App.Shop
 		[SerializeField]
 		private Button _buyButton;
 
-		public delegate void BuyClickedHandler(ShopItemView shopDialog, FarmShopItem farmShopItem);
+		public delegate void BuyClickedHandler(ShopItemView view, FarmShopItem farmShopItem);
 
 		private BuyClickedHandler _onBuyClicked;
 		private FarmSpritesContainer _farmSpritesContainer;

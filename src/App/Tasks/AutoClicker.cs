@@ -41,10 +41,10 @@ namespace Branovia.BitcoinDealer.App.Tasks
 
 		private void OnEnable()
 		{
-			StartCoroutine(TypeProgramm());
+			StartCoroutine(AlternateImages());
 		}
 
-		private IEnumerator<WaitForSeconds> TypeProgramm()
+		private IEnumerator<WaitForSeconds> AlternateImages()
 		{
 			while (true)
 			{

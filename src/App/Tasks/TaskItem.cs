@@ -43,26 +43,26 @@ namespace Branovia.BitcoinDealer.App.Tasks
 
 		private bool _autoDismiss = true; 
 
-		// Делegate обработчика выведения задачи
+		// Делегат обработчика выведения задачи
 		private delegate void TaskShownHandler(TaskView view, ITaskCallback callback);
 		// Делегат определяющий дополнительные условия завершения задачи
 		private delegate bool CompletionAllowedDelegate();
-		// Делegate обработчика нажатия действий
+		// Делегат обработчика нажатия действий
 		private delegate void ActionClickedHandler(TaskView view, ITaskCallback callback);
-		// Делegate обработчика первой покупки фермы
+		// Делегат обработчика первой покупки фермы
 		private delegate void FarmPurchasedHandler(TaskView view, FarmType farmType, ITaskCallback callback);
-		// Делegate обработчика первой установки фермы
+		// Делегат обработчика первой установки фермы
 		private delegate void FarmAppliedHandler(TaskView view, FarmType farmType, ITaskCallback callback);
-		// Делegate обработчика изменения валюты
-		private delegate void CurrencyChangedHandler(TaskView view, Currency curency, ITaskCallback callback);
-		// Делegate обработчика покупки валюты на бирже
-		private delegate void CurrencyPurchasedHandler(TaskView view, long moneSpent, ITaskCallback callback);
-		// Делegate обработчика изменения баланса в офлайн банке
-		private delegate void MoneyDepositedHandler(TaskView view, long bankMonyCount, ITaskCallback callback);
-		// Делegate обработчика заказа посылки
-		private delegate void PackageOrderedHandler(TaskView view, Package packge, ITaskCallback callback);
-		// Делegate обработчика добычи валюты фермы
-		private delegate void CurrencyMinedHandler(TaskView view, FarmSlot slot, long currencyoneyValue, ITaskCallback callback);
+		// Делегат обработчика изменения валюты
+		private delegate void CurrencyChangedHandler(TaskView view, Currency currency, ITaskCallback callback);
+		// Делегат обработчика покупки валюты на бирже
+		private delegate void CurrencyPurchasedHandler(TaskView view, long moneySpent, ITaskCallback callback);
+		// Делегат обработчика изменения баланса в офлайн банке
+		private delegate void MoneyDepositedHandler(TaskView view, long bankMoneyCount, ITaskCallback callback);
+		// Делегат обработчика заказа посылки
+		private delegate void PackageOrderedHandler(TaskView view, Package package, ITaskCallback callback);
+		// Делегат обработчика добычи валюты фермы
+		private delegate void CurrencyMinedHandler(TaskView view, FarmSlot slot, long currencyMoneyValue, ITaskCallback callback);
 		
 
 		/// <summary> Создает экземпляр <see cref="TaskItem"/>.
@@ -178,7 +178,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
 				_onCurrencyChanged(view, currency, callback);
 		}
 
-		/// <summary> Был положен <param name="bankMonyCount"> денег в банк.
+		/// <summary> Был положен <param name="bankMoneyCount"> денег в банк.
 		/// </summary>
 		/// <param name="view"> Локальный контроллер. <see cref="TaskView"/>.</param>
 		/// <param name="callback"> Функции обратного вызова. <see cref="ITaskCallback"/>.</param>
@@ -538,8 +538,8 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						{
 							Object.FindObjectOfType<FarmsController>().OnFarmButtonClick(FarmSlot.Home1, dialog => 
 								{
-									var farms = InventoryUtils.GetWorkingFarms().Count();
-									if(farms >= 1)
+									var workingFarmsCount = InventoryUtils.GetWorkingFarms().Count();
+									if(workingFarmsCount >= 1)
 										SetTasksCompletedAndNotify<SelectInventoryDialog>(callback, Task.HomeApplyFarmsSlot1);
 									else
 										callback.ShowTask(Task.HomeApplyFarmsSlot1);
@@ -557,8 +557,8 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						{
 							Object.FindObjectOfType<FarmsController>().OnFarmButtonClick(FarmSlot.Home2, dialog => 
 								{
-									var farms = InventoryUtils.GetWorkingFarms().Count();
-									if(farms >= 2)
+									var workingFarmsCount = InventoryUtils.GetWorkingFarms().Count();
+									if(workingFarmsCount >= 2)
 									{
 										callback.SetTaskCompleted(Task.HomeApplyFarms, true);
 										SetTasksCompletedAndNotify<SelectInventoryDialog>(callback, Task.HomeApplyFarmsSlot2);
@@ -619,13 +619,13 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						true
 				){
 					_onActionClicked = (TaskView view, ITaskCallback callback) => {},
-					_onCurrencyChanged = (view, c, callback) => 
+					_onCurrencyChanged = (view, currency, callback) => 
 							{
 								SetTasksCompletedAndNotify(callback, 
 										Task.PcOpenStats, 
 										Task.PcStatsInfo, 
 										Task.PcChangeCurrency);
-                Debug.Log("[TI] _onCurrencyChanged : " + c);
+                Debug.Log("[TI] _onCurrencyChanged : " + currency);
 							}
 					});
 			items.Add(Task.PcCurrencyChanged,
@@ -679,10 +679,10 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						true
 				){
 					_onActionClicked = (TaskView view, ITaskCallback callback) => {},
-					_onMoneyDeposited = (view, c, callback) => 
+					_onMoneyDeposited = (view, depositedAmount, callback) => 
 					{
-						var count = BitcoinStaticContainer.BitcoinDataHelper.AppendLong(TaskUtils.DepositTaskValuePref, c);
-						if(count >= TaskUtils.DepositTaskTargetValue)
+						var depositedTotal = BitcoinStaticContainer.BitcoinDataHelper.AppendLong(TaskUtils.DepositTaskValuePref, depositedAmount);
+						if(depositedTotal >= TaskUtils.DepositTaskTargetValue)
 								SetTasksCompletedAndNotify<PcBankDialog>(callback,
 										Task.PcOpenBank,
 										Task.PcBankInfo,
@@ -727,7 +727,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						true
 				){
 					_onActionClicked = (TaskView view, ITaskCallback callback) => {},
-					_onCurrencyPurchased = (view, c, callback) => 
+					_onCurrencyPurchased = (view, moneySpent, callback) => 
 						{
 							SetTasksCompletedAndNotify<PcExchangeDialog>(callback, 
 									Task.PcOpenExchange, 
@@ -774,7 +774,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
 						true
 				){
 					_onActionClicked = (view,callback) => {},
-					_onPackageOrdered = (view, c, callback) => 
+					_onPackageOrdered = (view, package, callback) => 
 					{
 						SetTasksCompletedAndNotify<PcPostOrdersListDialog>(callback, 
 								Task.PcOpenPost, 
@@ -863,7 +863,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
 			/// <param name="task"></param>
 			void ShowTask(Task task);
 
-			/// <summary> Задать параметр Сompete  для подсказки   
+			/// <summary> Задать параметр completed  для подсказки   
 			/// </summary>
 			/// <param name="task"> Подсказка/задача </param>
 			/// <param name="completed"></param>

@@ -186,6 +186,6 @@ namespace Branovia.BitcoinDealer.Library.Dialogs
 
         public delegate void CountChangeHandler(long count, long rate);
 
-        public delegate long ResultValueCalculator(long count, long rate);
+        public delegate long ResultValueCalculator(long rate, long count);
     }
 }

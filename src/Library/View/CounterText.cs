@@ -96,14 +96,14 @@ namespace Branovia.BitcoinDealer.Library.View
             if (animated)
             {
                 this._realValue = realValue;
-                double s = (realValue - _displayedValue) / Time;
-                if (s > 0d)
+                double speed = (realValue - _displayedValue) / Time;
+                if (speed > 0d)
                 {
-                    _changeSpeed = MathA.Ceil(s);
+                    _changeSpeed = MathA.Ceil(speed);
                 }
                 else
                 {
-                    _changeSpeed = MathA.Floor(s);
+                    _changeSpeed = MathA.Floor(speed);
 					
                 }
 				// Zero speed means the target already equals the shown value, so it is applied at
