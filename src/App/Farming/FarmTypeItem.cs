@@ -16,7 +16,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 			public CurrencyDurationData(Currency currency, double perDayFloatReal)
 			{
 				Currency = currency;
-				Duration = new ObusfactedLong((long)(TimeSpan.TicksPerDay / (perDayFloatReal * Mathf.Pow(10f, (float)CurrencyItem.Items[currency].FractionValue))));
+				Duration = new ObusfactedLong((long)(TimeSpan.TicksPerDay / (perDayFloatReal * Mathf.Pow(10f, CurrencyItem.Items[currency].FractionValue))));
 			}
 
 			public Currency Currency { get; }

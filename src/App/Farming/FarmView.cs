@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Branovia.BitcoinDealer.App.Farming
 {
-	public class FarmView : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
+	public class FarmView : MonoBehaviour, IPointerClickHandler
 	{
 		public delegate void FarmClickHandler(FarmView view, FarmSlot slot);
 
@@ -67,11 +67,11 @@ namespace Branovia.BitcoinDealer.App.Farming
 					_farmObject.SetActive(false);
 					Object.Destroy(_farmObject);
 				}
-				if (type != 0)
+				if (type != FarmType.None)
 				{
 					GameObject farmSample = Object.FindObjectOfType<FarmSamplesContainer>().GetFarmObjectSample(type, _side);
 					_farmObject = Object.Instantiate(farmSample);
-					_farmObject.transform.position = base.transform.position;
+					_farmObject.transform.position = transform.position;
 					_farmObject.SetActive(true);
 					_buttonSetup.GetComponent<Image>().color = OpaqueButtonColor;
 					if (_wireObject != null)
@@ -107,7 +107,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 
 		private void UpdateCurrencyView()
 		{
-			if (_currency != 0 && _farmObject != null)
+			if (_currency != Currency.None && _farmObject != null)
 			{
 				CurrencySpritesContainer currencySpritesContainer = Object.FindObjectOfType<CurrencySpritesContainer>();
 				Sprite bigCurrencySprite = currencySpritesContainer.GetBigCurrencySprite(_currency);

@@ -420,7 +420,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 							_startTime.Value = newStartTime;
 							// Show flying currency
 							_farmView.SetProgress(progress % 1f);
-							_controller.ShowFlyingCoin((Vector3) _farmView.CurrencyIconPosition, _inventoryFarm.Currency);
+							_controller.ShowFlyingCoin(_farmView.CurrencyIconPosition, _inventoryFarm.Currency);
 							StaticContainer.SoundPlayer.PlaySound("11_coin", 1f);
 						}
 					}

@@ -23,8 +23,8 @@ namespace Branovia.BitcoinDealer.App.Shop
             return lastPurchaseDate.DayOfYear == now.DayOfYear
                    && lastPurchaseDate.Year == now.Year
                    || redeemTime > 0
-                   && !TaskUtils.IsTaskCompleted(global::Branovia.BitcoinDealer.App.Tasks.Task.Finish)
-                   || slot == ShopSlot.Top2 && !TaskUtils.IsTaskCompleted(global::Branovia.BitcoinDealer.App.Tasks.Task.Finish);
+                   && !TaskUtils.IsTaskCompleted(Task.Finish)
+                   || slot == ShopSlot.Top2 && !TaskUtils.IsTaskCompleted(Task.Finish);
         }
 
         public static long GetRedeemTime(ShopSlot slot)
@@ -39,7 +39,7 @@ namespace Branovia.BitcoinDealer.App.Shop
 
         public static void ResetReedemTime()
         {
-            var shopSlots = ((ShopSlot[]) Enum.GetValues(typeof(ShopSlot))).Cast<ShopSlot>();
+            var shopSlots = (ShopSlot[]) Enum.GetValues(typeof(ShopSlot));
             foreach (var shopSlot in shopSlots)
             {
                 SetRedeemTime(shopSlot, 0);
