@@ -20,16 +20,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         // Calls the listeners registered when the call began; listeners may add or remove listeners meanwhile.
         public void Invoke()
         {

@@ -16,18 +16,8 @@ namespace UnityEngine
         internal bool _inScene;    // a root of a loaded scene (children follow their parent)
         internal bool _persistent; // a root kept across scene loads
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, typeof(Transform), true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-                AddComponent(type);
         }
 
         internal GameObject(string name, Type transformType, bool inScene)

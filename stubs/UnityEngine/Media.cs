@@ -63,8 +63,6 @@ namespace UnityEngine
         [NonSerialized]
         private bool _playing;
 
-        public bool isPlaying => _playing;
-
         public void Play()
         {
             int playId = ++_playId;

@@ -22,11 +22,6 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        public static implicit operator bool(Object obj)
-        {
-            return !IsNull(obj);
-        }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = IsNull(a), bNull = IsNull(b);

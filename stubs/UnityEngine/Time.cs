@@ -9,11 +9,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float time
-        {
-            get { return (float)_time; }
-        }
-
         internal static void Advance(float step)
         {
             deltaTime = step;
